@@ -631,6 +631,7 @@ namespace BRARIVEL.API
         /// </summary>
         private static List<RegisteredATR> _registeredATRs = SetupRegisteredATRs();
 
+        [ComRegisterFunction]
         public static void RegisterClass(string key)
         {
             // Strip off HKCR for the sub key.
@@ -660,6 +661,7 @@ namespace BRARIVEL.API
             MessageBox.Show("Registered");
         }
 
+        [ComUnregisterFunction]
         public static void UnregisterClass(string key)
         {
             // Strip off HKCR for the sub key.

@@ -6,7 +6,7 @@ namespace OBMETRO.BRARIVEL.API.Data
     /// One schema line: the display column, the retain byte used as the row, the group, and the raw
     /// tag text.
     /// </summary>
-    class CardSchemaItem
+    partial class CardSchemaItem
     {
         private byte column=0;
         private byte retain=0;
@@ -31,34 +31,6 @@ namespace OBMETRO.BRARIVEL.API.Data
             {
                 return group;
             }
-        }
-
-        public bool IsMultipleData
-        {
-            get;
-            set;
-        }
-
-        /// <summary>
-        /// Counts bracket-split pieces longer than one character, so literal text between tags
-        /// counts as a tag too. The setter does nothing.
-        /// </summary>
-        public bool HasMultpleTags
-        {
-            get
-            {
-                int count = 0;
-                string[] tags = SplitTags();
-                foreach (string tag in tags)
-                {
-                    if (tag.Length > 1)
-                    {
-                        ++count;
-                    }
-                }
-                return count > 1;
-            }
-            set { }
         }
 
         public byte Column
@@ -106,11 +78,6 @@ namespace OBMETRO.BRARIVEL.API.Data
             {
                 return Retain;
             }
-        }
-
-        public string[] SplitTags()
-        {
-            return tags.Split("[]".ToCharArray());
         }
     }
 }

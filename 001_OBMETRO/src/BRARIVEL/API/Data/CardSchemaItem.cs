@@ -8,43 +8,11 @@ namespace OBMETRO.BRARIVEL.API.Data
 	/// Places a tag template at a group, row and column position. Tags may hold several
 	/// "&lt;Section:Name&gt;" references.
 	/// </summary>
-	class CardSchemaItem
+	partial class CardSchemaItem
 	{
-		byte group;
-		byte row;
-		byte col;
-		string tags;
 		bool isMultipleData = false;
 
-		public CardSchemaItem(byte Group, byte Row, byte Column, string Tags)
-		{
-			group = Group;
-			row = Row;
-			col = Column;
-			tags = Tags;
-		}
-
 		#region Public Properties
-		public byte Group
-		{
-			get { return group; }
-		}
-
-		public byte Row
-		{
-			get { return row; }
-		}
-
-		public byte Column
-		{
-			get { return col; }
-		}
-
-		public string Tags
-		{
-			get { return tags; }
-		}
-
 		public bool IsMultipleData
 		{
 			get { return isMultipleData; }
@@ -93,7 +61,7 @@ namespace OBMETRO.BRARIVEL.API.Data
 
 		public override string ToString()
 		{
-			return string.Format("{0}:{1}:{2}:{3}", group, row, col, tags);
+			return string.Format("{0}:{1}:{2}:{3}", group, Row, Column, tags);
 		}
 	}
 }

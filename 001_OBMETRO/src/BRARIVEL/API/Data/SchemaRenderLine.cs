@@ -372,6 +372,53 @@ namespace OBMETRO.BRARIVEL.API.Data
             return line.ToString();
         }
 
+        /// <summary>
+        /// The line as text: literal text as written and each tag replaced by its value. A
+        /// repeating line gives one text line per value of its nested data.
+        /// </summary>
+        public string RenderLines()
+        {
+            StringBuilder lines = new StringBuilder();
+            if (data != null)
+            {
+                if (isRepeat)
+                {
+                    RenderTextDataItems(lines, GetItems(text) ?? GetParentItems(text));
+                }
+                else
+                {
+                    string[] tags = text.Split("[]".ToCharArray());
+                    for (int n = 0; n < tags.Length; n++)
+                    {
+                        if (IsValidTag(tags[n]))
+                        {
+                            tags[n] = data.GetItem(tags[n]).Value;
+                        }
+                    }
+                    lines.AppendLine(string.Concat(tags));
+                }
+            }
+            return lines.ToString();
+        }
+
+        private void RenderTextDataItems(StringBuilder sb, CardData dataItems)
+        {
+            if (dataItems != null)
+            {
+                foreach (CardDataItem item in dataItems)
+                {
+                    if (item.HasItems)
+                    {
+                        RenderTextDataItems(sb, item.Items);
+                    }
+                    else
+                    {
+                        sb.AppendLine(item.Value);
+                    }
+                }
+            }
+        }
+
 		public void WriteXML(XmlWriter xmlWriter)
 		{
             if (data != null) // no data, probably a context error so don't process

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using OBMETRO.Advanced.Readers;
 
 namespace OBMETRO.BRARIVEL.API.Readers
 {

@@ -71,7 +71,7 @@ namespace OBMETRO.BRARIVEL.API.WebService
     public delegate void SetStationModeCompletedEventHandler(object sender, SetStationModeCompletedEventArgs e);
 
     [Serializable]
-    [XmlType( Namespace = "http://data.smartcard-service.example/" )]
+    [XmlType( Namespace = "http://data2.cardreader.example/" )]
     [GeneratedCode("System.Xml", "4.0.30319.233")]
     public enum SmardCardCommandType
     {
