@@ -1,0 +1,196 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Microsoft.Win32;
+using OBMETRO.BRARIVEL.API;
+using OBMETRO.BRARIVEL.API.Data;
+using OBMETRO.BRARIVEL.API.Readers;
+using OBMETRO.BRARIVEL.API.WebService;
+using Xunit;
+
+// The rules the card jobs rest on, through the library's own classes, behind the licence and
+// Trusted checks of the public API.
+public class CardTests
+{
+	public static readonly byte[] EncKey = Enumerable.Range(0x40, 16).Select(i => (byte)i).ToArray();
+	public static readonly byte[] MacKey = Enumerable.Range(0x60, 16).Select(i => (byte)i).ToArray();
+	public const string CardXml =
+		"<Card>\n<RegNo>01234567</RegNo><Title>Mr</Title><Initial>J</Initial><Surname>Smith</Surname>\n" +
+		"<ExpiryDate>Mar-27</ExpiryDate>\n<Colour>Blue</Colour>\n<Type>Skilled Worker</Type>\n<Scheme>CSCS</Scheme>\n" +
+		"<Foil>HSE</Foil>\n<HSTest>1</HSTest>\n<Back>\n<Line>Scaffolder</Line>\n<Line>Supervisor</Line>\n</Back>\n</Card>";
+	public const string CardSchemaText = "010203<Card:Title> <Card:Surname>\n000000Ver:1.2\n020301Reg: <Card:RegNo>\n000401<Card:Back:Line>";
+
+	static CardTests()
+	{
+		// The API's settings: the online service on this machine, where nothing answers, and the
+		// card keys the test card uses. Written before the API type reads them.
+		const string root = @"Software\Northwind Labs\BRARIVELSmartcardAPI";
+		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(root + @"\APIConnection"))
+			key.SetValue("Url", "http://127.0.0.1:9/v2");
+		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(root + @"\CardKeys"))
+		{
+			key.SetValue("SessionTDESKey", BitConverter.ToString(EncKey).Replace("-", ""));
+			key.SetValue("MACTDESKey", BitConverter.ToString(MacKey).Replace("-", ""));
+		}
+	}
+
+	static byte[] Ascii(string s) => Encoding.ASCII.GetBytes(s);
+
+	[Fact]
+	public void CleanATRKeepsProtocolMarkerAndHistoricalBytes()
+	{
+		// TS, T0 (TA1 TC1 TD1, 9 historical bytes), TA1, TC1, TD1 (TD2, T=1), TD2 (TA3 TB3), TA3, TB3.
+		byte[] raw = new byte[] { 0x3B, 0xD9, 0x18, 0x00, 0x81, 0x31, 0xFE, 0x45 }.Concat(Ascii("232CSCS36")).Concat(new byte[] { 0x99 }).ToArray();
+		SCCard card = new SCCard();
+
+		Assert.Equal(new byte[] { 0x81 }.Concat(Ascii("232CSCS36")), card.CleanATR(PCSCImports.T1, raw));
+		Assert.Equal(0x80, card.CleanATR(PCSCImports.T0, raw)[0]);
+		raw[0] = 0x3F;
+		Assert.Null(card.CleanATR(PCSCImports.T1, raw));
+	}
+
+	[Fact]
+	public void RegisteredATRMatchesSignatureAndReadsSerialBlocks()
+	{
+		RegisteredATR t1 = new RegisteredATR(new BRARIVELRead().RegisteredATRs[1]);
+		byte[] cleaned = new byte[] { 0x81 }.Concat(Ascii("232CSCS36")).ToArray();
+
+		Assert.Equal(cleaned, t1.ATR);
+		Assert.True(t1.Matches(cleaned, PCSCImports.T1));
+		Assert.True(t1.Matches(new byte[] { 0x81 }.Concat(Ascii("xx232CSCS36y")).ToArray(), PCSCImports.T1));
+		Assert.False(t1.Matches(cleaned, PCSCImports.T0));
+		Assert.False(t1.Matches(new byte[] { 0x81 }.Concat(Ascii("232MGMT36")).ToArray(), PCSCImports.T1));
+
+		// Select the card manager, then three CPLC reads whose blocks make the 16-byte serial.
+		APDU[] apdus = t1.APDUs;
+		Assert.Equal(4, apdus.Length);
+		Assert.Equal(new byte[] { 0xA0, 0, 0, 0, 0x03, 0, 0, 0 }, apdus[0].TXData);
+		byte[] cplc = Enumerable.Range(100, 42).Select(i => (byte)i).ToArray();
+		byte[] serial = apdus.Skip(1).SelectMany(a =>
+		{
+			a.RawRXData = new byte[] { 0x9F, 0x7F, 0x2A }.Concat(cplc).Concat(new byte[] { 0x90, 0x00 }).ToArray();
+			Assert.True(a.Okay);
+			return a.BlockData;
+		}).ToArray();
+		Assert.Equal(cplc.Take(4).Concat(cplc.Skip(10).Take(10)).Concat(cplc.Skip(28).Take(2)), serial);
+	}
+
+	[Fact]
+	public void CardDataParsesTheCardXml()
+	{
+		BRARIVELData data = new BRARIVELData(CardXml);
+
+		Assert.Equal("01234567", data.RegNo);
+		Assert.Equal("Mr J Smith", data.NameOnCard);
+		Assert.Equal(new DateTime(2027, 4, 1), data.ExpiryDate);
+		Assert.Equal(new[] { "Scaffolder", "Supervisor" }, data.BackItems);
+		Assert.Equal("HSE", data.Foil);
+		Assert.True(data.IsHSTested);
+		Assert.Equal(string.Empty, data.GetItem("Card:Missing").Value);
+		Assert.Equal(new DateTime(2027, 4, 1), new BRARIVELData("<Card><ExpiryDate>Mar 2027</ExpiryDate></Card>").ExpiryDate);
+	}
+
+	[Fact]
+	public void CardSchemaParsesLinesAndRendersTheCardData()
+	{
+		CardSchema schema = new CardSchema(CardSchemaText);
+		schema.DataList = new CardData(CardXml);
+
+		Assert.Equal(4, schema.Count);
+		CardSchemaItem first = schema.schemaList[0];
+		Assert.Equal(new[] { 1, 2, 3 }, new[] { first.Column, first.Row, first.Group });
+		Assert.Equal(new Version(1, 2), schema.SchemaVersion);
+		Assert.Equal("  Mr Smith", schema.ParseData(first));
+		Assert.Equal(new[] { "Mr Smith" }, schema.RenderAsLines(3));
+		Assert.Equal(new[] { "Reg: 01234567", "Scaffolder", "Supervisor" }, schema.RenderAsLines(1));
+	}
+
+	[Fact]
+	public void AuthenticationStage2SendsHostCryptogramAndMac()
+	{
+		byte[] host = { 9, 8, 7, 6, 5, 4, 3, 2 }, seq = { 0x00, 0x2A }, cardChallenge = { 1, 2, 3, 4, 5, 6 };
+		byte[] answer = Scp02.InitializeUpdateAnswer(EncKey, host, seq, cardChallenge).Concat(new byte[] { 0x90, 0x00 }).ToArray();
+		DataPayload payload = new DataPayload { HostChallenge = host };
+		payload.CommandList = new[] { new SmartcardCommand { Message = "AUTHENTICATION_READ_CARD_CHALLENGE", Done = true, APDU = new APDUCommand { RXData = answer } } };
+
+		APDUCommand extAuth = CommandFactory.AuthenticationStage2(payload, EncKey, MacKey).Last().APDU;
+
+		byte[] hostCryptogram = Scp02.Cryptogram(Scp02.SessionKey(EncKey, 0x82, seq), seq, cardChallenge, host);
+		byte[] header = { 0x84, 0x82, 0x01, 0x00, 0x10 };
+		byte[] mac = Scp02.RetailMac(Scp02.SessionKey(MacKey, 0x01, seq), header.Concat(hostCryptogram).Concat(new byte[] { 0x80, 0, 0 }).ToArray());
+		Assert.Equal(header.Take(4), new[] { extAuth.Class, extAuth.Instruction, extAuth.Parameter1, extAuth.Parameter2 });
+		Assert.Equal(hostCryptogram.Concat(mac), extAuth.TXData);
+
+		answer[27] ^= 0x01;
+		SmartcardCommand[] refused = CommandFactory.AuthenticationStage2(payload, EncKey, MacKey);
+		Assert.Contains(refused, c => c.CommandType == SmardCardCommandType.Message_Error && c.Message == "Card Cryptogram Authentication Failed");
+	}
+
+	// Runs BRARIVELRead's conversation with the card as the API does: every card command of a
+	// round is answered, then the provider makes the next round, until one ends the conversation.
+	static BRARIVELPayload Read(TestCard card)
+	{
+		BRARIVELRead read = new BRARIVELRead();
+		byte[] atr = Helpers.GetSmallATRFromRegistered(read.RegisteredATRs[card.IsT1 ? 1 : 0]);
+		DataPayload payload = read.CardInserted(new byte[16], atr, Guid.Empty);
+		for (int round = 0; round < 20; round++)
+		{
+			foreach (SmartcardCommand c in payload.CommandList.Where(c => c.CommandType == SmardCardCommandType.CardAccess))
+			{
+				c.APDU.RXData = card.Answer(c.APDU);
+				c.Done = true;
+			}
+			if (payload.CommandList.Any(c => c.CommandType == SmardCardCommandType.EndConversation))
+				return (BRARIVELPayload)payload;
+			payload = read.ProcessCommandList(payload, Guid.Empty);
+		}
+		throw new InvalidOperationException("The conversation did not end");
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ReadTakesTheCardDataOverTheSecureChannel(bool isT1)
+	{
+		TestCard card = new TestCard { IsT1 = isT1 };
+		BRARIVELPayload payload = Read(card);
+
+		Assert.True(payload.IsDone);
+		Assert.DoesNotContain(payload.CommandList, c => c.CommandType == SmardCardCommandType.Message_Error);
+		Assert.Contains(payload.CommandList, c => c.CommandType == SmardCardCommandType.Message_Info && c.Message == "Reading done. Remove card when ready");
+		Assert.Equal("01234567", payload.brarivelData.RegNo);
+		Assert.Equal("Mr J Smith", payload.brarivelData.NameOnCard);
+		Assert.Equal(4, payload.brarivelSchema.Count);
+		Assert.Equal(card.Photo, typeof(BRARIVELPayload).GetField("_brarivelImage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(payload));
+		Assert.Equal(0x123456u, payload.MiFareID0);
+		Assert.Equal(0xABCDEF01u, payload.MiFareID1);
+		if (isT1)
+			Assert.Equal(0xDEADBEEFu, payload.MiFareUID);
+		else
+			Assert.DoesNotContain(card.Received, a => a.LengthIn > 0 && a.LengthExpected > 0);
+		Assert.All(card.Received, a => Assert.Equal(2, a.NumReturnBytes));
+	}
+
+	[Theory]
+	[InlineData("no applet", "This card is NOT a valid BRARIVEL card. Remove card.")]
+	[InlineData("no name", "This card is NOT a valid BRARIVEL card. Remove card.")]
+	[InlineData("other keys", "Card Cryptogram Authentication Failed")]
+	[InlineData("no schema", "Error No Data in Data Store 2 for applet BRARIVEL")]
+	[InlineData("empty card data", "This BRARIVEL card is NOT personalised. Return it to BRARIVEL.")]
+	public void ReadEndsWithItsErrorText(string fault, string error)
+	{
+		TestCard card = new TestCard
+		{
+			HasApplet = fault != "no applet",
+			AnswersName = fault != "no name",
+			EncKey = fault == "other keys" ? MacKey : EncKey,
+			Schema = fault == "no schema" ? "" : CardSchemaText,
+			Xml = fault == "empty card data" ? "" : CardXml,
+		};
+		BRARIVELPayload payload = Read(card);
+
+		Assert.Contains(payload.CommandList, c => c.CommandType == SmardCardCommandType.Message_Error && c.Message == error);
+		Assert.False(payload.IsDone);
+	}
+}
