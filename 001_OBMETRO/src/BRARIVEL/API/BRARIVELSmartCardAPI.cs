@@ -1064,15 +1064,28 @@ namespace BRARIVEL.API
         }
         public bool DeployApplet(string appletName)
         {
-            throw new NotImplementedException("This method is not implemented yet.");
+            return DoAppletActions("APPLET_LOAD", appletName);
         }
         public bool UnDeployApplet(string appletName)
         {
-            throw new NotImplementedException("This method is not implemented yet.");
+            return DoAppletActions("APPLET_REMOVE", appletName);
         }
+        /// <summary>
+        /// The service answers the session token first, then one "id:name" entry per applet the
+        /// management card's user may deploy; an empty answer leaves no token and no applets.
+        /// </summary>
         public string[] GetAvailableApplets(string userName, string password)
         {
-            throw new NotImplementedException("This method is not implemented yet.");
+            string[] answer = new Online().SelectApplets(_mgmtCard, StationID, userName, Helpers.EncodePasswordToBase64(password));
+            _token = Guid.Empty;
+            _applets.Clear();
+            if (answer != null && answer.Length > 0)
+            {
+                _token = new Guid(answer[0]);
+                for (int i = 1; i < answer.Length; i++)
+                    _applets[new Guid(answer[i].Substring(0, answer[i].IndexOf(':')))] = answer[i].Substring(answer[i].IndexOf(':') + 1);
+            }
+            return new List<string>(_applets.Values).ToArray();
         }
         public string LastError
         {
