@@ -298,9 +298,9 @@ namespace TelviVia
                     orderby d.sort
                     select new {
                         qualification_desc = d.short_desc,
-                        expiry = d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).expiry,
-                        verified = d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).verified,
-                        qualification_id = d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).id,
+                        expiry = (DateTime?)d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).expiry,
+                        verified = (bool?)d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).verified,
+                        qualification_id = (Guid?)d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).id,
                         qualification_type_id = d.qualification_type_id
                     };
             

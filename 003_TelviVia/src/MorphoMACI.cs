@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using TelviVia.Utils;
 using System.Data.Sql;
 using System.Text;
-using TelviVia.UserControls;
 
 namespace TelviVia
 {

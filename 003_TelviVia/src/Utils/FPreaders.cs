@@ -4,14 +4,11 @@ using System.Data.Common;
 using System.Data.Objects.SqlClient;
 using System.Linq;
 using System.Windows;
-using Sagem.Cryptolib;
-using Sagem.Cryptolib.Identity;
 using System.Deployment.Internal;
 using System.Windows.Controls;
 using System.Data.Objects;
 using System.Security.Cryptography;
 using System.IO;
-using BRARIVELGoSmart;
 
 namespace TelviVia.Utils
 {

@@ -16,7 +16,6 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using TelviVia.Utils;
-using BRARIVELGoSmartAPI;
 
 namespace TelviVia.Utils
 {

@@ -1,0 +1,49 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using System.Data.Objects.DataClasses;
+
+namespace TelviVia
+{
+    /// <summary>
+    /// Lookup of card types for tblBRARIVEL.cardtype_id.
+    /// </summary>
+    [Serializable]
+    [DataContract(IsReference = true)]
+    [EdmEntityType(NamespaceName = "SoldarixModel", Name = "tblBRARIVELCardType")]
+    public class tblBRARIVELCardType : EntityObject
+    {
+        #region Primitive Properties
+
+        [EdmScalarProperty(EntityKeyProperty = true, IsNullable = false)]
+        [DataMember]
+        public int id
+        {
+            get { return _id; }
+            set
+            {
+                ReportPropertyChanging("id");
+                _id = StructuralObject.SetValidValue(value);
+                ReportPropertyChanged("id");
+            }
+        }
+        private int _id;
+
+        [EdmScalarProperty(EntityKeyProperty = false, IsNullable = true)]
+        [DataMember]
+        public string name
+        {
+            get { return _name; }
+            set
+            {
+                ReportPropertyChanging("name");
+                _name = StructuralObject.SetValidValue(value, true);
+                ReportPropertyChanged("name");
+            }
+        }
+        private string _name;
+
+        #endregion
+    }
+}
