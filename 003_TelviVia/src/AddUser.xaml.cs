@@ -807,6 +807,7 @@ namespace TelviVia
                                 break;
                             default:
                                 user.tblFingerPrints.Remove(fp);
+                                m_soldarixEntities.tblFingerPrints.DeleteObject(fp);
                                 break;
                         }
                     }
@@ -891,9 +892,9 @@ namespace TelviVia
             {
                 MorphoEnroller_WPF enroller2 = new MorphoEnroller_WPF();
                 enroller2.Title = "Fingerprint Enrollment - Second Finger";
-                // The second finger is the first enum value plus 5, wrapped at 10, so 3 gives 8
-                // and 7 gives 2. The two fingers therefore always differ.
-                enroller2.FingerToEnroll = (TelviVia.Utils.FingerTypes)(((int)(enroller1.FingerToEnroll) + 5) % 10);
+                // The second finger is the first enum value plus 5, wrapped within 1 to 10, so 3
+                // gives 8, 5 gives 10 and 7 gives 2. The two fingers therefore always differ.
+                enroller2.FingerToEnroll = (TelviVia.Utils.FingerTypes)(((int)(enroller1.FingerToEnroll) + 4) % 10 + 1);
                 if (enroller2.ShowDialog().Value)
                 {
                     // Both templates are kept only when both enrolments succeed, so cancelling the

@@ -11,6 +11,7 @@ namespace TelviVia
 
 		private void Application_Startup(object sender, StartupEventArgs e)
 		{
+			AppDomain.CurrentDomain.UnhandledException					+= AppHandler;
 			var initEnvironment											= new InitEnvironment();
 			initEnvironment.Show();
 		}

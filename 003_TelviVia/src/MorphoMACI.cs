@@ -133,16 +133,14 @@ namespace TelviVia
                 DateTime dtLastSync;
                 bool updateDT = false;
                 // An IP seen before is re-synced only when more than an hour has passed since its
-                // stored time.
+                // last clock push, whose time is stored with each push.
                 if (maReadersLastDateTimeSync.TryGetValue(IPAddress, out dtLastSync))
                     updateDT = (DateTime.Now - dtLastSync).TotalHours > 1;
                 else
-                {
-                    maReadersLastDateTimeSync.Add(IPAddress, DateTime.Now);
                     updateDT = true;
-                }
                 if (updateDT)
                 {
+                    maReadersLastDateTimeSync[IPAddress] = DateTime.Now;
                     this.StateInitialised = SetDateTime();
                     // A failed clock update leaves StateInitialised false even though the terminal
                     // answered, and drops the entry so the next instance tries again.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Objects;
 using System.Linq;
 using System.Windows;
@@ -61,7 +62,7 @@ namespace TelviVia
 				// The property order of this projection fixes the column indexes used below and in
 				// printing: ID is 0, Sign_out is 7, and the button column is appended as 8.
 				var filteredList = m_soldarixEntities.tblTimes.Include("tblSuppliers").Include("tblUsers").Include("tblUserType").
-				                                    Where(d => d.login_date >= datePicker_Start.SelectedDate && d.login_date <= datePicker_End.SelectedDate).
+				                                    Where(d => d.login_date >= datePicker_Start.SelectedDate && d.login_date < datePicker_End.SelectedDate.Value.Date.AddDays(1)).
 				                                    Select(d =>
 				                                           new
 					                                           {
@@ -90,9 +91,7 @@ namespace TelviVia
 				}
 				else
 				{
-					filteredList								= filteredList.OrderBy(d => d.Supplier);
-					filteredList								= filteredList.OrderBy(d => d.First_Name);
-					filteredList								= filteredList.OrderBy(d => d.Last_Name);
+					filteredList								= filteredList.OrderBy(d => d.Supplier).ThenBy(d => d.First_Name).ThenBy(d => d.Last_Name);
 				}
 				
 				// The query is deferred and runs when the grid enumerates it. The title counts the
@@ -165,6 +164,30 @@ namespace TelviVia
 		private void chkEvacuate_Clicked(object sender, RoutedEventArgs e)
 		{
 			MessageBox.Show("Will be marked as Evacuated");
+		}
+
+		private void btnOpenAllDoors_Click(object sender, RoutedEventArgs e)
+		{
+			DoorControl(true);
+		}
+
+		private void btnCloseAllDoors_Click(object sender, RoutedEventArgs e)
+		{
+			DoorControl(false);
+		}
+
+		// Opens or closes the door of every active terminal, then names the terminals that did not answer.
+		private void DoorControl(bool grantAccess)
+		{
+			var notAnswered									= new List<string>();
+			foreach (tblReader reader in FPreaders.UpdateReaderList())
+			{
+				var ma										= FPreaders.InitFP_Reader(reader);
+				if (!ma.StateInitialised || ma.MA_DoorControl(grantAccess) != 0)
+					notAnswered.Add(reader.name.Trim() + " [" + reader.IPAddress.Trim() + "]");
+			}
+
+			MessageBox.Show(notAnswered.Count == 0 ? "Every door is " + (grantAccess ? "open." : "closed.") : "These terminals did not answer:\n" + string.Join("\n", notAnswered), "Doors");
 		}
 
 		private void btnClose_Click(object sender, RoutedEventArgs e)

@@ -197,7 +197,9 @@ namespace TelviVia
 				
 				private void grdMuster_LoadingRow( object sender , DataGridRowEventArgs e)
 				{
-				  tblUser u = e.Row.Item as tblUser;
+				  // The rows are anonymous objects: the user is found by the row's ID.
+				  Guid id = (Guid)e.Row.Item.GetType().GetProperty("ID").GetValue(e.Row.Item, null);
+				  tblUser u = m_soldarixEntities.tblUsers.FirstOrDefault( d => d.user_guid == id);
 				  if( u != null && !u.tblCSC.First().enabled)
 				  {
 						e.Row.Background = new SolidColorBrush( Colors.Plum);

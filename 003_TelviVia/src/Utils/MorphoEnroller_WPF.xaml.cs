@@ -118,6 +118,7 @@ namespace TelviVia.Utils
                 // Refreshes the highlighted hand image before the field is stored.
                 ShowEnrolmentFingerImage(value);
                 _fingerToEnroll = value;
+                comboBox_Fingers.SelectedValue = value;
             }
         }
 

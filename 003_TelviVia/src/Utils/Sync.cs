@@ -506,6 +506,7 @@ namespace TelviVia.Utils
             if (!IsRegistered())
             {
                 new SoldarixException("This PC has not been registered.", false, true);
+                return;
             }
 
             var syncOrchestrator = new SyncOrchestrator();
