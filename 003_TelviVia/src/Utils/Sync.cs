@@ -18,7 +18,7 @@ namespace TelviVia.Utils
         public class MessageArgs : EventArgs
         {
             public MessageArgs(string message) { Message = message; }
-            private string Message { get; set; }
+            public string Message { get; private set; }
         }
         public delegate void SyncStatus(int percent, EventArgs e);
         public event SyncStatus Status;
@@ -564,7 +564,7 @@ namespace TelviVia.Utils
                         // The percentage is integer division over the scope count. With 8 scopes,
                         // after the third it is 100 * 3 / 8 = 37. k only advances when Synchronize
                         // returns, so a scope that throws leaves the last report below 100.
-                        Status((100 * (++k)) / scopeMaps.Count, e);
+                        Status((100 * (++k)) / scopeMaps.Count, new MessageArgs(scopeName + ": synchronized"));
                     }
 
                     // The handler only writes a table's tallies when the next conflict comes from
