@@ -298,9 +298,9 @@ namespace TelviVia
                     orderby d.sort
                     select new {
                         qualification_desc = d.short_desc,
-                        expiry = d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).expiry,
-                        verified = d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).verified,
-                        qualification_id = d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).id,
+                        expiry = (DateTime?)d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).expiry,
+                        verified = (bool?)d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).verified,
+                        qualification_id = (Guid?)d.tblQualifications.FirstOrDefault(x=>x.user_guid == user_guid).id,
                         qualification_type_id = d.qualification_type_id
                     };
             
@@ -807,6 +807,7 @@ namespace TelviVia
                                 break;
                             default:
                                 user.tblFingerPrints.Remove(fp);
+                                m_soldarixEntities.tblFingerPrints.DeleteObject(fp);
                                 break;
                         }
                     }
@@ -891,9 +892,9 @@ namespace TelviVia
             {
                 MorphoEnroller_WPF enroller2 = new MorphoEnroller_WPF();
                 enroller2.Title = "Fingerprint Enrollment - Second Finger";
-                // The second finger is the first enum value plus 5, wrapped at 10, so 3 gives 8
-                // and 7 gives 2. The two fingers therefore always differ.
-                enroller2.FingerToEnroll = (TelviVia.Utils.FingerTypes)(((int)(enroller1.FingerToEnroll) + 5) % 10);
+                // The second finger is the first enum value plus 5, wrapped within 1 to 10, so 3
+                // gives 8, 5 gives 10 and 7 gives 2. The two fingers therefore always differ.
+                enroller2.FingerToEnroll = (TelviVia.Utils.FingerTypes)(((int)(enroller1.FingerToEnroll) + 4) % 10 + 1);
                 if (enroller2.ShowDialog().Value)
                 {
                     // Both templates are kept only when both enrolments succeed, so cancelling the

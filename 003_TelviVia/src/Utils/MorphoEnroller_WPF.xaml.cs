@@ -16,7 +16,6 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using TelviVia.Utils;
-using BRARIVELGoSmartAPI;
 
 namespace TelviVia.Utils
 {
@@ -119,6 +118,7 @@ namespace TelviVia.Utils
                 // Refreshes the highlighted hand image before the field is stored.
                 ShowEnrolmentFingerImage(value);
                 _fingerToEnroll = value;
+                comboBox_Fingers.SelectedValue = value;
             }
         }
 
