@@ -8,6 +8,34 @@ using System.Xml.Serialization;
 
 #pragma warning disable 1591
 
+[assembly: EdmSchemaAttribute()]
+#region EDM Relationship Metadata
+
+[assembly: EdmRelationshipAttribute("SoldarixModel", "FK_tblBREEAMTemplate_tblLocations", "tblLocation", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblLocation), "tblBREEAMTemplate", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblBREEAMTemplate), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "FK_tblBREEAMTemplate_tblUsers", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.ZeroOrOne, typeof(TelviVia.tblUser), "tblBREEAMTemplate", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblBREEAMTemplate), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblCSCStblVisitType", "tblVisitType", System.Data.Metadata.Edm.RelationshipMultiplicity.ZeroOrOne, typeof(TelviVia.tblVisitType), "tblBRARIVEL", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblBRARIVEL), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblDevicetblPC", "tblDevice", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblDevice), "tblPC", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblPC), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblLocationtblLocationPPE", "tblLocation", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblLocation), "tblLocationPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblLocationPPE), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblLocationtblPC", "tblLocation", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblLocation), "tblPC", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblPC), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblLocationtblUserPPE", "tblLocation", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblLocation), "tblUserPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUserPPE), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblOccupationtblBRARIVEL", "tblOccupation", System.Data.Metadata.Edm.RelationshipMultiplicity.ZeroOrOne, typeof(TelviVia.tblOccupation), "tblBRARIVEL", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblBRARIVEL), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblPPEtblLocationPPE", "tblPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblPPE), "tblLocationPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblLocationPPE), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblPPEtblUserPPE", "tblPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblPPE), "tblUserPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUserPPE), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblQualificationtblQualificationType", "tblQualificationType", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblQualificationType), "tblQualification", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblQualification), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblSuppliertblSupplierTrade", "tblSupplier", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblSupplier), "tblSupplierTrade", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblSupplierTrade), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblSuppliertblUser", "tblSupplier", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblSupplier), "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUser), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblTradetblSupplierTrade", "tblTrade", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblTrade), "tblSupplierTrade", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblSupplierTrade), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUserTypetblUser", "tblUserType", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUserType), "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUser), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblBRARIVEL", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblBRARIVEL", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblBRARIVEL), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblFingerPrint", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblFingerPrint", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblFingerPrint), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblQualification", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblQualification", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblQualification), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblTime", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblTime", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblTime), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblUserLocation", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblUserLocation", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUserLocation), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblUserPPE", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblUserPPE", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUserPPE), true)]
+[assembly: EdmRelationshipAttribute("SoldarixModel", "tblUsertblUserToken", "tblUser", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TelviVia.tblUser), "tblUserToken", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TelviVia.tblUserToken), true)]
+
+#endregion
+
 namespace TelviVia
 {
     #region Contexts

@@ -60,7 +60,7 @@ namespace TelviVia
 				
 				// The property order of this projection fixes the column indexes used below and in
 				// printing: ID is 0, Sign_out is 7, and the button column is appended as 8.
-				var filteredList = m_soldarixEntities.tblTimes.Include("tblSuppliers").Include("tblUsers").Include("tblUserType").
+				var filteredList = m_soldarixEntities.tblTimes.Include("tblUser.tblSupplier").Include("tblUser").Include("tblUser.tblUserType").
 				                                    Where(d => d.login_date >= datePicker_Start.SelectedDate && d.login_date <= datePicker_End.SelectedDate).
 				                                    Select(d =>
 				                                           new

@@ -53,7 +53,7 @@ namespace TelviVia
 			          // matches every user. location is the user's row for this site, or null if
 			          // there is none.
 			          var users = m_soldarixEntities.tblUsers
-			          				.Include("tblSuppliers")
+			          				.Include("tblSupplier")
 			          				.Include("tblUserType")
 			          				.Include("tblUserLocations")
 			          				.Where( d => d.last_name.Contains(txtUser.Text) || d.first_name.Contains(txtUser.Text))

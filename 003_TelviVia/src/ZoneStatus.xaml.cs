@@ -42,7 +42,7 @@ namespace TelviVia
         {
             SoldarixEntities SoldarixEntities = new SoldarixEntities();
             // A sign-in still open is one with no logoff_date. Newest sign-ins come first.
-            var query = (from d in SoldarixEntities.tblTimes.Include("tblSuppliers").Include("tblUserType").Include("tblUsers")
+            var query = (from d in SoldarixEntities.tblTimes.Include("tblUser.tblSupplier").Include("tblUser.tblUserType").Include("tblUser")
                         where d.logoff_date == null
                         orderby d.login_date descending
                         select new
