@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using Microsoft.Win32;
+using VirtualCard;
 using OBMETRO.BRARIVEL.API;
 using OBMETRO.BRARIVEL.API.Data;
 using OBMETRO.BRARIVEL.API.Readers;
@@ -11,20 +13,16 @@ using Xunit;
 
 // The rules the card jobs rest on, through the library's own classes, behind the licence and
 // Trusted checks of the public API.
-public class CardTests
+public partial class CardTests
 {
-	public static readonly byte[] EncKey = Enumerable.Range(0x40, 16).Select(i => (byte)i).ToArray();
-	public static readonly byte[] MacKey = Enumerable.Range(0x60, 16).Select(i => (byte)i).ToArray();
-	public const string CardXml =
-		"<Card>\n<RegNo>01234567</RegNo><Title>Mr</Title><Initial>J</Initial><Surname>Smith</Surname>\n" +
-		"<ExpiryDate>Mar-27</ExpiryDate>\n<Colour>Blue</Colour>\n<Type>Skilled Worker</Type>\n<Scheme>CSCS</Scheme>\n" +
-		"<Foil>HSE</Foil>\n<HSTest>1</HSTest>\n<Back>\n<Line>Scaffolder</Line>\n<Line>Supervisor</Line>\n</Back>\n</Card>";
-	public const string CardSchemaText = "010203<Card:Title> <Card:Surname>\n000000Ver:1.2\n020301Reg: <Card:RegNo>\n000401<Card:Back:Line>";
+	// The test card (test data of the stand-in card in stubs/VirtualCard): its keys, card XML and schema.
+	static readonly Card CardFile = LoadCard("card.txt");
+	static readonly byte[] EncKey = CardFile.SessionTDESKey, MacKey = CardFile.MACTDESKey;
 
 	static CardTests()
 	{
 		// The API's settings: the online service on this machine, where nothing answers, and the
-		// card keys the test card uses. Written before the API type reads them.
+		// test card's keys. Written before the API type reads them.
 		const string root = @"Software\Northwind Labs\BRARIVELSmartcardAPI";
 		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(root + @"\APIConnection"))
 			key.SetValue("Url", "http://127.0.0.1:9/v2");
@@ -34,6 +32,8 @@ public class CardTests
 			key.SetValue("MACTDESKey", BitConverter.ToString(MacKey).Replace("-", ""));
 		}
 	}
+
+	static Card LoadCard(string name) => Card.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Cards", name));
 
 	static byte[] Ascii(string s) => Encoding.ASCII.GetBytes(s);
 
@@ -79,7 +79,7 @@ public class CardTests
 	[Fact]
 	public void CardDataParsesTheCardXml()
 	{
-		BRARIVELData data = new BRARIVELData(CardXml);
+		BRARIVELData data = new BRARIVELData(CardFile.CardData);
 
 		Assert.Equal("01234567", data.RegNo);
 		Assert.Equal("Mr J Smith", data.NameOnCard);
@@ -94,8 +94,8 @@ public class CardTests
 	[Fact]
 	public void CardSchemaParsesLinesAndRendersTheCardData()
 	{
-		CardSchema schema = new CardSchema(CardSchemaText);
-		schema.DataList = new CardData(CardXml);
+		CardSchema schema = new CardSchema(CardFile.Schema);
+		schema.DataList = new CardData(CardFile.CardData);
 
 		Assert.Equal(4, schema.Count);
 		CardSchemaItem first = schema.schemaList[0];
@@ -125,72 +125,5 @@ public class CardTests
 		answer[27] ^= 0x01;
 		SmartcardCommand[] refused = CommandFactory.AuthenticationStage2(payload, EncKey, MacKey);
 		Assert.Contains(refused, c => c.CommandType == SmardCardCommandType.Message_Error && c.Message == "Card Cryptogram Authentication Failed");
-	}
-
-	// Runs BRARIVELRead's conversation with the card as the API does: every card command of a
-	// round is answered, then the provider makes the next round, until one ends the conversation.
-	static BRARIVELPayload Read(TestCard card)
-	{
-		BRARIVELRead read = new BRARIVELRead();
-		byte[] atr = Helpers.GetSmallATRFromRegistered(read.RegisteredATRs[card.IsT1 ? 1 : 0]);
-		DataPayload payload = read.CardInserted(new byte[16], atr, Guid.Empty);
-		for (int round = 0; round < 20; round++)
-		{
-			foreach (SmartcardCommand c in payload.CommandList.Where(c => c.CommandType == SmardCardCommandType.CardAccess))
-			{
-				c.APDU.RXData = card.Answer(c.APDU);
-				c.Done = true;
-			}
-			if (payload.CommandList.Any(c => c.CommandType == SmardCardCommandType.EndConversation))
-				return (BRARIVELPayload)payload;
-			payload = read.ProcessCommandList(payload, Guid.Empty);
-		}
-		throw new InvalidOperationException("The conversation did not end");
-	}
-
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void ReadTakesTheCardDataOverTheSecureChannel(bool isT1)
-	{
-		TestCard card = new TestCard { IsT1 = isT1 };
-		BRARIVELPayload payload = Read(card);
-
-		Assert.True(payload.IsDone);
-		Assert.DoesNotContain(payload.CommandList, c => c.CommandType == SmardCardCommandType.Message_Error);
-		Assert.Contains(payload.CommandList, c => c.CommandType == SmardCardCommandType.Message_Info && c.Message == "Reading done. Remove card when ready");
-		Assert.Equal("01234567", payload.brarivelData.RegNo);
-		Assert.Equal("Mr J Smith", payload.brarivelData.NameOnCard);
-		Assert.Equal(4, payload.brarivelSchema.Count);
-		Assert.Equal(card.Photo, typeof(BRARIVELPayload).GetField("_brarivelImage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(payload));
-		Assert.Equal(0x123456u, payload.MiFareID0);
-		Assert.Equal(0xABCDEF01u, payload.MiFareID1);
-		if (isT1)
-			Assert.Equal(0xDEADBEEFu, payload.MiFareUID);
-		else
-			Assert.DoesNotContain(card.Received, a => a.LengthIn > 0 && a.LengthExpected > 0);
-		Assert.All(card.Received, a => Assert.Equal(2, a.NumReturnBytes));
-	}
-
-	[Theory]
-	[InlineData("no applet", "This card is NOT a valid BRARIVEL card. Remove card.")]
-	[InlineData("no name", "This card is NOT a valid BRARIVEL card. Remove card.")]
-	[InlineData("other keys", "Card Cryptogram Authentication Failed")]
-	[InlineData("no schema", "Error No Data in Data Store 2 for applet BRARIVEL")]
-	[InlineData("empty card data", "This BRARIVEL card is NOT personalised. Return it to BRARIVEL.")]
-	public void ReadEndsWithItsErrorText(string fault, string error)
-	{
-		TestCard card = new TestCard
-		{
-			HasApplet = fault != "no applet",
-			AnswersName = fault != "no name",
-			EncKey = fault == "other keys" ? MacKey : EncKey,
-			Schema = fault == "no schema" ? "" : CardSchemaText,
-			Xml = fault == "empty card data" ? "" : CardXml,
-		};
-		BRARIVELPayload payload = Read(card);
-
-		Assert.Contains(payload.CommandList, c => c.CommandType == SmardCardCommandType.Message_Error && c.Message == error);
-		Assert.False(payload.IsDone);
 	}
 }

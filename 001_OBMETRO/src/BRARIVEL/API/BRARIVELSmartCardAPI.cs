@@ -367,9 +367,9 @@ namespace BRARIVEL.API
             bool RetVal = false;
             bool cont = true;
             string done = string.Empty;
-            // Runs the commands in order. The loop stops early only when a failed CardAccess
-            // command has HaltOnError set. The return value means "call the provider again", and
-            // the last command to set it decides its value.
+            // Runs the commands in order. The loop stops early when a failed CardAccess command
+            // has HaltOnError set or a command cannot be sent. The return value means "call the
+            // provider again", and the last command to set it decides its value.
             for (int c = 0; c < payload.CommandList.Length && cont != false; c++)
             {
                 SmartcardCommand cmd = payload.CommandList[c];
@@ -384,7 +384,7 @@ namespace BRARIVEL.API
                         bool success = false;
                         // Runs once in either branch, because success is set both after a response
                         // and after an exception. A throw from SendAPDU marks the whole payload as
-                        // an error but still counts the command as done.
+                        // an error, counts the command as done and ends the read.
                         while (!success)
                         {
                             try
@@ -398,9 +398,10 @@ namespace BRARIVEL.API
                                 payload.IsError = true;
                                 cmd.Done = true;
                                 success = true;
+                                cont = RetVal = false;
                             }
                         }
-                        if (success)
+                        if (cont)
                         {
                             // A command can complete without an exception and still report a
                             // failure status. If HaltOnError is set, the rest of the list is

@@ -666,7 +666,7 @@ AppletFound = true;
             // Applets at version 1.1 or later take the block-0 read command for the UID whatever
             // the card protocol. Older applets use either the UID instruction (T1) or raw T0 block
             // reads.
-            if (payload.CurrentApplet.VersionMajor >= 1 && payload.CurrentApplet.VersionMinor >= 1)
+            if (payload.CurrentApplet.VersionMajor > 1 || (payload.CurrentApplet.VersionMajor == 1 && payload.CurrentApplet.VersionMinor >= 1))
             {
                 SmartcardCommand set = new SmartcardCommand();
                 set.APDU = APDUFactory.ReadMiFareBlockT1(0, 0, Consts.OpenMiFareKey);

@@ -267,7 +267,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
                 {
                     if (OpenedCardStillPresent)
                     {
-                        RegisteredATR regATR = global::BRARIVEL.API.BRARIVELSmartCardAPI.FindATRMatch(_cleanedATR, _activeProtocol);
+                        RegisteredATR regATR = _cleanedATR == null ? null : global::BRARIVEL.API.BRARIVELSmartCardAPI.FindATRMatch(_cleanedATR, _activeProtocol);
 
                         // This assignment is intentional. Each call updates UnknownCard before
                         // deciding whether to continue.
