@@ -11,8 +11,6 @@ using OBMETRO.BRARIVEL.API.Readers;
 using OBMETRO.BRARIVEL.API.WebService;
 using Xunit;
 
-// The online service, the PC/SC readers and the API's statics are shared by every test.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The online jobs behind the public API's Trusted and licence checks, against the stand-in card
 // service (stubs/CardService) that each test starts in this process on a free port.
