@@ -75,6 +75,8 @@ class SoapListener : IDisposable
 			}
 			using (HttpListenerResponse response = ctx.Response)
 			{
+				// No kept-alive connections: a client must not reuse one into a listener since closed.
+				response.KeepAlive = false;
 				response.StatusCode = status;
 				response.ContentType = "text/xml; charset=utf-8";
 				response.ContentLength64 = body.Length;

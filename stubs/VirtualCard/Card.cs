@@ -2,7 +2,7 @@
 // card's real software. It plays one card described by a card file and computes every answer from
 // that file and its own state: the ATR (T=1 or T=0), the card manager's FCI and CPLC, the applet's
 // name and version, the GlobalPlatform SCP02 secure channel with the file's static keys, MIFARE
-// blocks and the three data stores. On T=0 an answer to a command without Le waits behind 61 xx
+// blocks, the three data stores and the card manager's INSTALL and DELETE. On T=0 an answer to a command without Le waits behind 61 xx
 // for GET RESPONSE. Vpcd.cs puts it into a reader of pcscd's virtual reader driver.
 using System;
 using System.Collections.Generic;
@@ -36,6 +36,9 @@ namespace VirtualCard
         public Dictionary<int, byte[]> MifareBlocks = new Dictionary<int, byte[]>();
         public string Schema = "", CardData = "";
         public byte[] Photo = new byte[0];
+
+        /// <summary>The AIDs (hex) of the applications the card manager installed and has not deleted.</summary>
+        public readonly List<string> Installed = new List<string>();
 
         bool appletSelected, authenticated;
         byte[] pending = new byte[0];
@@ -191,6 +194,17 @@ namespace VirtualCard
                         byte[] store = Store(p1);
                         return store == null || p2 * BlockSize >= store.Length ? Sw(0x6A, 0x83) : Reply(store.Skip(p2 * BlockSize).Take(BlockSize).ToArray(), le);
                     });
+                case 0xE6: // INSTALL to the card manager; [for install] (P1 04) installs the application of the third AID
+                    if (appletSelected)
+                        return Sw(0x6D, 0x00);
+                    if ((p1 & 0x04) != 0)
+                    {
+                        int at = 2 + data[0] + data[1 + data[0]];
+                        Installed.Add(BitConverter.ToString(data, at + 1, data[at]));
+                    }
+                    return Ok;
+                case 0xE4: // DELETE 4F <AID> by the card manager: 6A 88 when no such application is installed
+                    return appletSelected ? Sw(0x6D, 0x00) : Installed.Remove(BitConverter.ToString(data, 2, data[1])) ? Ok : Sw(0x6A, 0x88);
                 default:
                     return Sw(0x6D, 0x00);
             }

@@ -9,72 +9,141 @@ using BRARIVEL.API;
 using OBMETRO.BRARIVEL.API.Data;
 using OBMETRO.BRARIVEL.API.Readers;
 using OBMETRO.BRARIVEL.API.WebService;
+using VirtualCard;
 using Xunit;
 
-
 // The online jobs behind the public API's Trusted and licence checks, against the stand-in card
-// service (stubs/CardService) that each test starts in this process on a free port.
-public class OnlineTests : IDisposable
+// service (stubs/CardService), which the tests start in this process on a free port, and the
+// stand-in card in pcscd's virtual readers.
+public partial class CardTests
 {
-	const string DownUrl = "http://127.0.0.1:9/v2";
-	static readonly byte[] ManagementSerial = { 0x4D, 0x47, 0x4D, 0x54, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0xF0, 0x0D };
-	readonly CardService service = new CardService(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "cardservice.txt"));
-	readonly IDisposable listener;
-	readonly string url;
-	readonly BRARIVELSmartCardAPI api = new BRARIVELSmartCardAPI();
+	const string NoService = "http://127.0.0.1:9/v2";
 
-	public OnlineTests()
+	static FieldInfo Field(string name) => typeof(BRARIVELSmartCardAPI).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+
+	static bool Sync(BRARIVELSmartCardAPI api, SCCard card, SCReader reader, Online online) =>
+		(bool)typeof(BRARIVELSmartCardAPI).GetMethod("SyncroniseCard", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(api, new object[] { card, reader, online });
+
+	// Starts the service and points the API at it (SetRemoteUrl, what RemoteUrl does after its
+	// check); afterwards stops it and points the API at an address where nothing answers.
+	static void WithService(Action<CardService> use)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
-		url = string.Format("http://127.0.0.1:{0}/", ((IPEndPoint)probe.LocalEndpoint).Port);
+		string url = string.Format("http://127.0.0.1:{0}/", ((IPEndPoint)probe.LocalEndpoint).Port);
 		probe.Stop();
-		listener = service.Listen(url);
-		BRARIVELSmartCardAPI.SetRemoteUrl(url + "v2");
+		CardService service = new CardService(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "cardservice.txt"));
+		using (service.Listen(url))
+		{
+			BRARIVELSmartCardAPI.SetRemoteUrl(url + "v2");
+			try
+			{
+				use(service);
+			}
+			finally
+			{
+				BRARIVELSmartCardAPI.SetRemoteUrl(NoService);
+			}
+		}
 	}
-
-	public void Dispose()
-	{
-		listener.Dispose();
-		BRARIVELSmartCardAPI.SetRemoteUrl(DownUrl);
-	}
-
-	static object Call(object api, string method, params object[] args) =>
-		typeof(BRARIVELSmartCardAPI).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(api, args);
-
-	static FieldInfo Field(string name) => typeof(BRARIVELSmartCardAPI).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
 
 	[Fact]
 	public void RemoteUrlRebuildsTheATRListFromTheService()
 	{
-		// Management cards, then the service's cards, then the BRARIVEL cards.
-		byte[][] served = service.GetCardATRData();
-		List<RegisteredATR> atrs = (List<RegisteredATR>)Field("_registeredATRs").GetValue(null);
-		Assert.Equal(served.Length + 4, atrs.Count);
-		Assert.Equal(served, atrs.Skip(2).Take(served.Length).Select(a => a.RawData));
+		WithService(service =>
+		{
+			// Management cards, then the service's cards, then the BRARIVEL cards.
+			byte[][] served = service.GetCardATRData();
+			List<RegisteredATR> atrs = (List<RegisteredATR>)Field("_registeredATRs").GetValue(null);
+			Assert.Equal(served.Length + 4, atrs.Count);
+			Assert.Equal(served, atrs.Skip(2).Take(served.Length).Select(a => a.RawData));
 
-		BRARIVELSmartCardAPI.SetRemoteUrl(DownUrl);
-		Assert.Equal(4, ((List<RegisteredATR>)Field("_registeredATRs").GetValue(null)).Count);
+			BRARIVELSmartCardAPI.SetRemoteUrl(NoService);
+			Assert.Equal(4, ((List<RegisteredATR>)Field("_registeredATRs").GetValue(null)).Count);
+		});
+	}
+
+	// ReadAndSyncBRARIVELCard after its checks: the sync registers the station and runs the
+	// service's conversation to its end; with the service down it fails and the read still completes.
+	[Theory]
+	[InlineData(true, true)]
+	[InlineData(true, false)]
+	[InlineData(false, true)]
+	public void SyncRunsTheServicesConversationAndTheReadFollows(bool serviceUp, bool isT1)
+	{
+		Card card = LoadCard("card.txt");
+		card.IsT1 = isT1;
+		WithService(service =>
+		{
+			if (!serviceUp)
+				BRARIVELSmartCardAPI.SetRemoteUrl(NoService);
+			WithCard(card, (api, opened) =>
+			{
+				SCReader reader = Readers(api).First(r => r.Name == Reader);
+
+				Assert.Equal(serviceUp, Sync(api, opened, reader, null));
+				Assert.Equal(serviceUp, service.Records.Any(r => r.StartsWith("heartbeat " + BRARIVELSmartCardAPI.StationID) && r.Contains(Reader)));
+				Assert.Equal(serviceUp, service.Records.Contains(string.Format("synchronised card 479050407173123456789ABC47907176 station {0} reader {1}", BRARIVELSmartCardAPI.StationID, reader.ID)));
+				BRARIVELPayload payload = ReadData(api, opened);
+				Assert.True(payload.IsDone && !payload.IsError);
+				Assert.Equal("Mr J Smith", payload.brarivelData.NameOnCard);
+			});
+		});
+	}
+
+	// DoAppletActions after its Trusted and licence checks: the station in the applet's mode, a
+	// sync on each reader with a card, the station back to "none".
+	static bool AppletAction(BRARIVELSmartCardAPI api, string action, string appletName)
+	{
+		string token = Field("_token").GetValue(api).ToString();
+		Guid appletID = ((Dictionary<Guid, string>)Field("_applets").GetValue(api)).First(a => a.Value == appletName).Key;
+		Online online = new Online();
+		online.RegisterStationAndReaders(BRARIVELSmartCardAPI.StationID, Readers(api).Select(r => r.Name).ToArray(), Readers(api).Select(r => r.ID).ToArray(), "");
+		bool result = false;
+		Assert.True(online.SetStationMode(BRARIVELSmartCardAPI.StationID, token, action, appletID.ToString()));
+		foreach (SCReader reader in Readers(api))
+		{
+			SCCard card = (SCCard)Call(api, "OpenCard", reader.Name);
+			if (card != null)
+			{
+				result = Sync(api, card, reader, online);
+				card.Close();
+			}
+		}
+		online.SetStationMode(BRARIVELSmartCardAPI.StationID, token, "none", string.Empty);
+		return result;
 	}
 
 	[Fact]
-	public void GetAvailableAppletsListsTheManagementCardUsersApplets()
+	public void ManagementCardUserListsAndDeploysApplets()
 	{
-		Field("_mgmtCard").SetValue(api, ManagementSerial);
+		Card card = LoadCard("card.txt");
+		WithService(service =>
+		{
+			BRARIVELSmartCardAPI api = Api();
+			using (Vpcd.Insert(LoadCard("management.txt")))
+			using (Vpcd.Insert(card, Vpcd.FirstReaderPort + 1))
+			{
+				Field("_mgmtCard").SetValue(api, Call(api, "ReadMgmCard"));
 
-		Assert.Equal(new[] { "SiteAccess", "Canteen" }, api.GetAvailableApplets("siteadmin", "Manager1"));
-		Assert.NotEqual(Guid.Empty, Field("_token").GetValue(api));
-		Assert.Equal(2, ((Dictionary<Guid, string>)Field("_applets").GetValue(api)).Count);
+				Assert.Equal(new[] { "SiteAccess", "Canteen" }, api.GetAvailableApplets("siteadmin", "Manager1"));
+				Assert.NotEqual(Guid.Empty, Field("_token").GetValue(api));
+				Assert.Throws<UnauthorizedAccessException>(() => api.DeployApplet("SiteAccess"));
+				Assert.Throws<UnauthorizedAccessException>(() => api.UnDeployApplet("SiteAccess"));
 
-		Assert.Empty(api.GetAvailableApplets("siteadmin", "manager1"));
-		Assert.Equal(Guid.Empty, Field("_token").GetValue(api));
-	}
+				Assert.True(AppletAction(api, "APPLET_LOAD", "SiteAccess"));
+				Assert.Equal(new[] { "A0-00-00-03-75-00-02-01" }, card.Installed);
+				Assert.True(AppletAction(api, "APPLET_REMOVE", "SiteAccess"));
+				Assert.Empty(card.Installed);
+				Assert.False(AppletAction(api, "APPLET_REMOVE", "SiteAccess"));
+				string[] jobs = service.Records.Where(r => r.StartsWith("APPLET_")).ToArray();
+				Assert.Equal(new[] { "APPLET_LOAD SiteAccess card 479050407173123456789ABC47907176", "APPLET_REMOVE SiteAccess card 479050407173123456789ABC47907176" }, jobs.Select(r => r.Substring(0, r.IndexOf(" station"))));
 
-	[Fact]
-	public void SyncWithTheServiceDownReportsFailure()
-	{
-		BRARIVELSmartCardAPI.SetRemoteUrl(DownUrl);
-		Assert.False((bool)Call(api, "SyncroniseCard", new SCCard(), new SCReader("Virtual PCD 00 00", 0), null));
+				Assert.Empty(api.GetAvailableApplets("siteadmin", "manager1"));
+				Assert.Equal(Guid.Empty, Field("_token").GetValue(api));
+			}
+			Readers(api).ForEach(r => r.Close());
+		});
 	}
 
 	// A round goes on (true) only after MOVE_ON or card commands; EndConversation and
@@ -90,7 +159,7 @@ public class OnlineTests : IDisposable
 	{
 		DataPayload payload = new DataPayload { CommandList = new[] { new SmartcardCommand { CommandType = type, Message = message } } };
 
-		Assert.Equal(again, Call(api, "ProcessCommands", payload, new Online(), null));
+		Assert.Equal(again, Call(new BRARIVELSmartCardAPI(), "ProcessCommands", payload, new Online(), new SCCard()));
 		Assert.Equal(done, payload.IsDone);
 		Assert.Equal(error, payload.IsError);
 	}
