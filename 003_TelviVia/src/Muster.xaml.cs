@@ -61,8 +61,11 @@ namespace TelviVia
 				
 				// The property order of this projection fixes the column indexes used below and in
 				// printing: ID is 0, Sign_out is 7, and the button column is appended as 8.
+				// The whole end day is included: the bound is midnight after the picked end date,
+				// worked out here because the query can't turn DateTime methods into SQL.
+				DateTime endBound				= datePicker_End.SelectedDate.Value.Date.AddDays(1);
 				var filteredList = m_soldarixEntities.tblTimes.Include("tblUser.tblSupplier").Include("tblUser").Include("tblUser.tblUserType").
-				                                    Where(d => d.login_date >= datePicker_Start.SelectedDate && d.login_date < datePicker_End.SelectedDate.Value.Date.AddDays(1)).
+				                                    Where(d => d.login_date >= datePicker_Start.SelectedDate && d.login_date < endBound).
 				                                    Select(d =>
 				                                           new
 					                                           {
