@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +10,7 @@ using OBMETRO.BRARIVEL.API;
 using OBMETRO.BRARIVEL.API.Data;
 using OBMETRO.BRARIVEL.API.Readers;
 using OBMETRO.BRARIVEL.API.WebService;
+using OBMETRO.CardRendering.BRARIVEL;
 using Xunit;
 
 // The rules the card jobs rest on, through the library's own classes, behind the licence and
@@ -104,6 +106,25 @@ public partial class CardTests
 		Assert.Equal("  Mr Smith", schema.ParseData(first));
 		Assert.Equal(new[] { "Mr Smith" }, schema.RenderAsLines(3));
 		Assert.Equal(new[] { "Reg: 01234567", "Scaffolder", "Supervisor" }, schema.RenderAsLines(1));
+	}
+
+	// The two faces that MakeDataFromPayload draws from the card's data when the licence shows cards.
+	[Fact]
+	public void CardFacesAreDrawnInTheCardsColourWithRoundedCorners()
+	{
+		BRARIVELData data = new BRARIVELData(CardFile.CardData);
+		BRARIVELCardData cd = new BRARIVELCardData { CardType = data.Type, ExpiryDate = data.ExpiryDate.AddMonths(-1), Foil = data.Foil, FooterText = data.BottomText, HeaderText = data.TopText, Initials = data.Initial, IsValid = true, LogoID = data.BackLogoID, Photo = CardFile.Photo, Qualifications = data.BackItems, RegNo = data.RegNo, Surname = data.Surname, Title = data.Title, PrintDate = data.PrintDate };
+
+		foreach (string colour in new[] { data.Colour, "Red" })
+		{
+			cd.Colour = colour;
+			foreach (Bitmap face in new[] { BRARIVELCardBuilder.DrawFront(cd, true, true), BRARIVELCardBuilder.DrawBack(cd, true, true) })
+			{
+				Assert.Equal(new Size(1012, 638), face.Size);
+				Assert.Equal(Color.FromName(colour).ToArgb(), face.GetPixel(1000, 319).ToArgb());
+				Assert.Equal(0, face.GetPixel(0, 0).A);
+			}
+		}
 	}
 
 	[Fact]

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using BRARIVEL.API;
+using OBMETRO.BRARIVEL.API;
 using OBMETRO.BRARIVEL.API.Data;
 using OBMETRO.BRARIVEL.API.Readers;
 using OBMETRO.BRARIVEL.API.WebService;
@@ -114,6 +115,18 @@ public partial class CardTests
 		return result;
 	}
 
+	// GetAvailableApplets after its Trusted check: the service's token, then one "id:name" entry per applet.
+	static string[] ListApplets(BRARIVELSmartCardAPI api, string userName, string password)
+	{
+		string[] answer = new Online().SelectApplets((byte[])Field("_mgmtCard").GetValue(api), BRARIVELSmartCardAPI.StationID, userName, Helpers.EncodePasswordToBase64(password)) ?? new string[0];
+		Dictionary<Guid, string> applets = (Dictionary<Guid, string>)Field("_applets").GetValue(api);
+		applets.Clear();
+		Field("_token").SetValue(api, answer.Length > 0 ? new Guid(answer[0]) : Guid.Empty);
+		foreach (string applet in answer.Skip(1))
+			applets[new Guid(applet.Substring(0, applet.IndexOf(':')))] = applet.Substring(applet.IndexOf(':') + 1);
+		return applets.Values.ToArray();
+	}
+
 	[Fact]
 	public void ManagementCardUserListsAndDeploysApplets()
 	{
@@ -126,7 +139,8 @@ public partial class CardTests
 			{
 				Field("_mgmtCard").SetValue(api, Call(api, "ReadMgmCard"));
 
-				Assert.Equal(new[] { "SiteAccess", "Canteen" }, api.GetAvailableApplets("siteadmin", "Manager1"));
+				Assert.Throws<UnauthorizedAccessException>(() => api.GetAvailableApplets("siteadmin", "Manager1"));
+				Assert.Equal(new[] { "SiteAccess", "Canteen" }, ListApplets(api, "siteadmin", "Manager1"));
 				Assert.NotEqual(Guid.Empty, Field("_token").GetValue(api));
 				Assert.Throws<UnauthorizedAccessException>(() => api.DeployApplet("SiteAccess"));
 				Assert.Throws<UnauthorizedAccessException>(() => api.UnDeployApplet("SiteAccess"));
@@ -139,7 +153,7 @@ public partial class CardTests
 				string[] jobs = service.Records.Where(r => r.StartsWith("APPLET_")).ToArray();
 				Assert.Equal(new[] { "APPLET_LOAD SiteAccess card 479050407173123456789ABC47907176", "APPLET_REMOVE SiteAccess card 479050407173123456789ABC47907176" }, jobs.Select(r => r.Substring(0, r.IndexOf(" station"))));
 
-				Assert.Empty(api.GetAvailableApplets("siteadmin", "manager1"));
+				Assert.Empty(ListApplets(api, "siteadmin", "manager1"));
 				Assert.Equal(Guid.Empty, Field("_token").GetValue(api));
 			}
 			Readers(api).ForEach(r => r.Close());

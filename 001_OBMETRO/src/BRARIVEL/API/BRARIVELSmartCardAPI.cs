@@ -1077,6 +1077,9 @@ namespace BRARIVEL.API
         /// </summary>
         public string[] GetAvailableApplets(string userName, string password)
         {
+            if (!Trusted)
+                throw new UnauthorizedAccessException("The BRARIVEL go smart API is not a validated.");
+
             string[] answer = new Online().SelectApplets(_mgmtCard, StationID, userName, Helpers.EncodePasswordToBase64(password));
             _token = Guid.Empty;
             _applets.Clear();
