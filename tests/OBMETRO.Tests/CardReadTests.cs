@@ -78,6 +78,7 @@ public partial class CardTests
 	[InlineData(true, "1.0")]
 	[InlineData(false, "1.0")]
 	[InlineData(true, "2.0")]
+	[InlineData(false, "2.0")]
 	public void ReadTakesTheCardDataOverTheSecureChannel(bool isT1, string appletVersion)
 	{
 		Card card = LoadCard("card.txt");
@@ -176,8 +177,10 @@ public partial class CardTests
 		BRARIVELRead read = new BRARIVELRead();
 		DataPayload payload = read.CardInserted(new byte[16], Helpers.GetSmallATRFromRegistered(read.RegisteredATRs[1]), Guid.Empty);
 
-		// A card that is not connected: SendAPDU throws.
-		Assert.False((bool)Call(new BRARIVELSmartCardAPI(), "ProcessCommands", payload, read, new SCCard()));
+		// A card that is not connected: SendAPDU throws, with the error it recorded.
+		SCCard card = new SCCard();
+		Assert.False((bool)Call(new BRARIVELSmartCardAPI(), "ProcessCommands", payload, read, card));
 		Assert.True(payload.IsError);
+		Assert.Equal(card.LastError, Assert.Throws<Exception>(() => card.SendAPDU(0x80, 0xCA, 0, 0, 0, 2, 2, new byte[0])).Message);
 	}
 }

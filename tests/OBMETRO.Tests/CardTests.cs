@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Xml.Linq;
 using Microsoft.Win32;
 using VirtualCard;
 using OBMETRO.BRARIVEL.API;
@@ -90,6 +91,7 @@ public partial class CardTests
 		Assert.Equal("HSE", data.Foil);
 		Assert.True(data.IsHSTested);
 		Assert.Equal(string.Empty, data.GetItem("Card:Missing").Value);
+		Assert.Equal("Card:Back:Line", data.GetItem("Card:Back:Line").FullName);
 		Assert.Equal(new DateTime(2027, 4, 1), new BRARIVELData("<Card><ExpiryDate>Mar 2027</ExpiryDate></Card>").ExpiryDate);
 	}
 
@@ -106,6 +108,15 @@ public partial class CardTests
 		Assert.Equal("  Mr Smith", schema.ParseData(first));
 		Assert.Equal(new[] { "Mr Smith" }, schema.RenderAsLines(3));
 		Assert.Equal(new[] { "Reg: 01234567", "Scaffolder", "Supervisor" }, schema.RenderAsLines(1));
+		// A version with no dot falls back to 0.1; an all-zero header with a short text is an item.
+		Assert.Equal(new Version(0, 1), new CardSchema("000000Ver:3\n000000Ver").SchemaVersion);
+
+		// As XML: a label line becomes an element named by its label, a section its elements.
+		schema = new CardSchema("020301Reg: <Card:RegNo>\n000401<Card:Back>");
+		schema.DataList = new CardData(CardFile.CardData);
+		XElement xml = XElement.Parse("<Group>" + schema.RenderAsXML(1) + "</Group>");
+		Assert.Equal("01234567", xml.Element("Reg").Value);
+		Assert.Equal(new[] { "Scaffolder", "Supervisor" }, xml.Element("Back").Elements("Line").Select(e => e.Value));
 	}
 
 	// The two faces that MakeDataFromPayload draws from the card's data when the licence shows cards.
@@ -142,6 +153,8 @@ public partial class CardTests
 		byte[] mac = Scp02.RetailMac(Scp02.SessionKey(MacKey, 0x01, seq), header.Concat(hostCryptogram).Concat(new byte[] { 0x80, 0, 0 }).ToArray());
 		Assert.Equal(header.Take(4), new[] { extAuth.Class, extAuth.Instruction, extAuth.Parameter1, extAuth.Parameter2 });
 		Assert.Equal(hostCryptogram.Concat(mac), extAuth.TXData);
+		// Single DES, as the MAC's first steps use it, keeps the key's first eight bytes both ways.
+		Assert.Equal(hostCryptogram, DES.DESDecrypt(DES.DESEncrypt(hostCryptogram, MacKey), MacKey));
 
 		answer[27] ^= 0x01;
 		SmartcardCommand[] refused = CommandFactory.AuthenticationStage2(payload, EncKey, MacKey);

@@ -160,6 +160,21 @@ public partial class CardTests
 		});
 	}
 
+	// The service's card commands list their accepted status words; the card's answer ends in its
+	// status word, however many are accepted.
+	[Fact]
+	public void ACardCommandSucceedsWhenTheAnswerEndsInAnAcceptedStatusWord()
+	{
+		SmartcardCommand cmd = new SmartcardCommand { Done = true, APDU = Helpers.MakeAPDUFromByteArray(new byte[] { 0x80, 0xCA, 0, 0, 0, 2, 4, 0x90, 0x00, 0x63, 0x10 }) };
+
+		cmd.APDU.RXData = new byte[] { 0x12, 0x34, 0x63, 0x10 };
+		Assert.True(Helpers.WasCommandSuccessful(cmd));
+		cmd.APDU.RXData = new byte[] { 0x90, 0x00 };
+		Assert.True(Helpers.WasCommandSuccessful(cmd));
+		cmd.APDU.RXData = new byte[] { 0x63, 0x10, 0x6A, 0x82 };
+		Assert.False(Helpers.WasCommandSuccessful(cmd));
+	}
+
 	// A round goes on (true) only after MOVE_ON or card commands; EndConversation and
 	// ProductionJobOK finish it; an error message flags the payload unless it is non fatal.
 	[Theory]

@@ -32,7 +32,7 @@ namespace OBMETRO.SigningHelpers
         public static bool IsTrusted(string fileName)
         {
             uint errorcode = WinVerifyTrust(fileName);
-            return (errorcode == 0x0 || errorcode == 0x800b0109);
+            return (errorcode == 0x0);
         }//IsTrusted
     }//AuthenticodeTools
     internal struct WINTRUST_FILE_INFO : IDisposable

@@ -65,10 +65,11 @@ namespace BRARIVEL.API
                 foreach (string r in Rdrs.data)
                     sb.AppendFormat("{0},", r);
             }
-            if (Rdrs.returnValue != 0)
+            if (Rdrs.returnValue != 0 || Rdrs.data.Length == 0)
+            {
+                PCSCImports.SCardReleaseContext(Context);
                 return false;
-            if (Rdrs.data.Length == 0)
-                return false;
+            }
             
             //get all the readers in each group
             foreach (string group in Rdrs.data)
@@ -90,17 +91,20 @@ namespace BRARIVEL.API
             }
 
             if (readers.Count == 0)
+            {
+                PCSCImports.SCardReleaseContext(Context);
                 return false;
+            }
 
             //add all the readers to the list as single unique items
             lock (_readers)
             {
                 // Keeps the list position i as the reader's index even when an empty name is
                 // skipped, so indexes can have gaps. Readers that appear in more than one group
-                // are added once per group.
+                // are added once, at their first position.
                 for (int i = 0; i < readers.Count; i++)
                 {
-                    if (!String.IsNullOrEmpty(readers[i]))
+                    if (!String.IsNullOrEmpty(readers[i]) && readers.IndexOf(readers[i]) == i)
                     {
                         SCReader R = new SCReader(readers[i], i);
                         _readers.Add(R);
@@ -356,6 +360,7 @@ namespace BRARIVEL.API
                     }
                     card.Close();
                 }
+                r.Close();
 
             }
 

@@ -383,6 +383,7 @@ namespace OBMETRO.BRARIVEL.API
 				{
 					// It's okay, it's there - fetch it and turn to string.
 					s = ReadString(regKey, settingName, s);
+					regKey.Close();
 				}
 			}
 			catch (Exception)
@@ -466,6 +467,7 @@ namespace OBMETRO.BRARIVEL.API
 				if (regKey != null)
 				{
 					regKey.SetValue(settingName, saveValue, RegistryValueKind.String);
+					regKey.Close();
 				}
 			}
 			catch (Exception)
@@ -522,15 +524,16 @@ namespace OBMETRO.BRARIVEL.API
 				throw new Exception("No ReturnCode data found - Unable to determine Result");
 			}
 
-			if (command.APDU.RXData.Length >= command.APDU.NumReturnBytes)
+			if (command.APDU.RXData.Length >= 2)
 			{
-				// Get a copy of the last NumReturnBytes bytes in the byte array
+				// Get a copy of the status word, the last two bytes in the byte array, whatever
+				// the number of return codes (NumReturnBytes counts their bytes).
 				// Can't use Buffer.BlockCopy because I want to copy the end of
 				// the array, not the start.
-				byte[] statusBA = new byte[command.APDU.NumReturnBytes];
-				int start = command.APDU.RXData.Length - command.APDU.NumReturnBytes;
+				byte[] statusBA = new byte[2];
+				int start = command.APDU.RXData.Length - 2;
 
-				for (int i = 0; i < command.APDU.NumReturnBytes; i++)
+				for (int i = 0; i < 2; i++)
 				{
 					statusBA[i] = command.APDU.RXData[start + i];
 				}
@@ -614,7 +617,8 @@ namespace OBMETRO.BRARIVEL.API
 				// Got an image - convert to a byte[]
 				MemoryStream tempStream = new MemoryStream();
 				img.Save(tempStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-				byte[] result = tempStream.GetBuffer();
+				img.Dispose();
+				byte[] result = tempStream.ToArray();
 				byte[] result2 = new byte[result.Length];
 				Array.Copy(result, result2, result.Length);
 				return result2;
@@ -632,7 +636,7 @@ namespace OBMETRO.BRARIVEL.API
 				// Got an image - convert to a byte[]
 				MemoryStream tempStream = new MemoryStream();
 				img.Save(tempStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-				byte[] result = tempStream.GetBuffer();
+				byte[] result = tempStream.ToArray();
 				byte[] result2 = new byte[result.Length];
 				Array.Copy(result, result2, result.Length);
 				return result2;

@@ -663,10 +663,10 @@ AppletFound = true;
         private SmartcardCommand[] ReadMiFare(BRARIVELPayload payload)
         {
             List<SmartcardCommand> commands = new List<SmartcardCommand>();
-            // Applets at version 1.1 or later take the block-0 read command for the UID whatever
-            // the card protocol. Older applets use either the UID instruction (T1) or raw T0 block
-            // reads.
-            if (payload.CurrentApplet.VersionMajor > 1 || (payload.CurrentApplet.VersionMajor == 1 && payload.CurrentApplet.VersionMinor >= 1))
+            // On T1 cards, applets at version 1.1 or later take the block-0 read command for the
+            // UID, and older applets the UID instruction. T0 cards use raw T0 block reads, whatever
+            // the applet version.
+            if (payload.IsT1 && (payload.CurrentApplet.VersionMajor > 1 || (payload.CurrentApplet.VersionMajor == 1 && payload.CurrentApplet.VersionMinor >= 1)))
             {
                 SmartcardCommand set = new SmartcardCommand();
                 set.APDU = APDUFactory.ReadMiFareBlockT1(0, 0, Consts.OpenMiFareKey);

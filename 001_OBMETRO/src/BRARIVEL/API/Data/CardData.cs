@@ -90,9 +90,8 @@ namespace OBMETRO.BRARIVEL.API.Data
 				// is a tag labelled data item
 				if (items.Length == 5)
 				{
-					// Child values get the section's parent, not the section itself, so their
-					// FullName leaves out this section.
-					myData.Add(new CardDataItem(items[1], items[2], depth, parent));
+					// Child values get the section as their parent, so their FullName includes it.
+					myData.Add(new CardDataItem(items[1], items[2], depth, me));
 				}
 				if (items.Length == 3)
 				{
@@ -191,9 +190,8 @@ namespace OBMETRO.BRARIVEL.API.Data
 			if (position >= tags.Length) return null;
 
 			CardDataItem thisItem = this[tags[position]];
-			// If a section matches but has no children, that section is returned even though the
-			// path goes deeper.
-			if (thisItem != null && thisItem.HasItems && (position + 1) < tags.Length) thisItem = thisItem.Items.Find(tags, position + 1);
+			// A path that goes deeper than a value or an empty section matches nothing.
+			if (thisItem != null && (position + 1) < tags.Length) thisItem = thisItem.HasItems ? thisItem.Items.Find(tags, position + 1) : null;
 
 			return thisItem;
 		}

@@ -36,16 +36,15 @@ namespace OBMETRO.BRARIVEL.API.Data
                     schemaList.Add(new CardSchemaItem(hdr[0], hdr[1], hdr[2], cardValue));
                     // A line with an all-zero header is still added as a schema item; only its
                     // text is also read as the version, as in "000000Ver:1.2".
-                    if (csl.Substring(0,6)=="000000" && csl.Substring(6,4)=="Ver:")
+                    if (csl.Substring(0,6)=="000000" && csl.Substring(6).StartsWith("Ver:"))
                     {
                         try
                         {
                             // Version needs at least major.minor, and a malformed string falls
-                            // back to 0.1; an ArgumentException or overflow from Version is not
-                            // caught here.
+                            // back to 0.1.
                             version = new Version(csl.Substring(10));
                         }
-                        catch (FormatException)
+                        catch (Exception)
                         {
                             version = new Version("0.1");
                         }
@@ -243,7 +242,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                 if (item.Row != line.Row)
                 {
                     // An empty pending text means no line is flushed, so the first line object is
-                    // reused and keeps its default Indent of 0.
+                    // reused and takes the first item's column as its Indent.
                     if (!string.IsNullOrEmpty(lineText))
                     {
                         // replace carets with square brackets
@@ -254,6 +253,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                         line.data = this.dataList;
                     }
                     line.Row = item.Row;
+                    line.Indent = item.Column;
                     lineText = item.Tags;
                 }
                 else

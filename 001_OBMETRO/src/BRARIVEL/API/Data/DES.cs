@@ -75,12 +75,14 @@ namespace OBMETRO.BRARIVEL.API.Data
         }
         public static byte[] DESDecrypt(byte[] Source, byte[] Key)
         {
+            byte[] Key1 = new byte[8];
+            Array.Copy(Key, 0, Key1, 0, 8);
             DESCryptoServiceProvider DES = new DESCryptoServiceProvider();
             DES.Mode = CipherMode.CBC;
             byte[] IV = { 0, 0, 0, 0, 0, 0, 0, 0 };
             DES.IV = IV;
             DES.Padding = PaddingMode.None;
-            DES.Key = Key;
+            DES.Key = Key1;
             MemoryStream mStream = new MemoryStream();
             CryptoStream cStream = new CryptoStream(mStream, DES.CreateDecryptor(), CryptoStreamMode.Write);
             cStream.Write(Source, 0, Source.Length);

@@ -295,9 +295,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                     }
                     else
                     {
-                        // Closing tags are written as "</>" instead of the element name, so this
-                        // output is not well-formed XML.
-                        sb.AppendLine(string.Format("<{0}>{1}</>", item.Name, item.Value));
+                        sb.AppendLine(string.Format("<{0}>{1}</{0}>", item.Name, item.Value));
                     }
                 }
                 sb.AppendLine(string.Format("</{0}>", dataItems.Name));
@@ -339,6 +337,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                 else
                 {
                     string[] tags = text.Split("[]".ToCharArray());
+                    string element = string.Empty;
                     for (int n = 0; n < tags.Length; n++)
                     {
                         string atag = tags[n];
@@ -350,11 +349,12 @@ namespace OBMETRO.BRARIVEL.API.Data
                                 tags[n] = dataItem.Value;
                             }
                         }
-                        else if (atag.Trim().Length > 0)
+                        else if (element.Length == 0 && atag.Trim().Length > 0)
                         {
-                            // Literal text is wrapped as an opening element, and the "</>" below
-                            // closes it.
-                            tags[n] = "<" + atag + ">";
+                            // The first literal text, normally the label, opens the line's
+                            // element, and the closing tag below closes it. Later text stays text.
+                            element = CardSchema.ConvertToXmlName(atag);
+                            tags[n] = "<" + element + ">";
                         }
                     }
                     StringBuilder Line = new StringBuilder();
@@ -365,7 +365,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                     if (!Line.ToString().Trim().Equals(string.Empty)) // if there is no data on the line don't bother rendering it
                     {
                         // A line whose substituted text is only whitespace produces no output.
-                        line.AppendLine(string.Format("{0}</>", Line));
+                        line.AppendLine(element.Length > 0 ? string.Format("{0}</{1}>", Line, element) : Line.ToString());
                     }
                 }
             }

@@ -144,10 +144,11 @@ namespace OBMETRO.BRARIVEL.API.Readers
                 // only the returned CardStatus.
                 PCSCImports.CardStatus status = PCSCImports.GetCardStatus(_cardHandle, state, protocol);
 
-                // The reader name, protocol, raw ATR and state must all equal what Open recorded.
+                // The reader name (ignoring case, as Open does), protocol, raw ATR and state must
+                // all equal what Open recorded.
                 // A change in state alone, for example after a reset, therefore counts as the card
                 // no longer being present.
-                return (status.readerName.Equals(_readerName) && status.protocol == _activeProtocol && Helpers.ByteArrayCompare(status.atr, _atr) && status.state == _state);
+                return (status.readerName.Equals(_readerName, StringComparison.OrdinalIgnoreCase) && status.protocol == _activeProtocol && Helpers.ByteArrayCompare(status.atr, _atr) && status.state == _state);
             }
         }
 
@@ -188,6 +189,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
                 else
                 {
                     LastError = String.Format("Actual CardReader [{0}] does not match the one provided [{1}]", cardStatus.readerName, _readerName);
+                    PCSCImports.SCardDisconnect(_cardHandle, 2u);
                     return false;
                 }
             }
@@ -354,8 +356,8 @@ namespace OBMETRO.BRARIVEL.API.Readers
         {
             APDU apdu = new APDU(cla, ins, p1, p2, li, le, lr, tx);
             apdu = SendAPDU(apdu);
-            // If the send fails, SendAPDU returns null, and this dereference then throws
-            // NullReferenceException.
+            // If the send fails, SendAPDU returns null, and the error it recorded is thrown.
+            if (apdu == null) throw new Exception(LastError);
             return apdu.RawRXData;
         }
 
