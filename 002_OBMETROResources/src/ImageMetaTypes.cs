@@ -17,9 +17,9 @@ namespace OBMETRO.Resources
 		TypeLongs = 4,
 		TypeRationals = 5,
 		TypeDataBytes = 6,
-		TypeSLongs = 7,
+		TypeSLongs = 9,
 		TypeNotUsed = 8,
-		TypeUndefined = 9,
+		TypeUndefined = 7,
 		TypeSRationals = 10,
 	}
 
@@ -198,15 +198,16 @@ namespace OBMETRO.Resources
 	{
 		private List<uint> _data = new List<uint>();
 		/// <summary>
-		/// Reads big-endian 32-bit words, for example bytes 00 00 01 02 give 258. A length that is
-		/// not a multiple of 4 reads past the last full word and throws IndexOutOfRangeException.
+		/// Reads little-endian 32-bit words, as GDI+ holds them, for example bytes 02 01 00 00 give
+		/// 258. A length that is not a multiple of 4 reads past the last full word and throws
+		/// IndexOutOfRangeException.
 		/// </summary>
 		public ImageMetaUInt32s(byte[] data, int length)
 		{
 			SetType(ImageMetaType.TypeLongs);
 			for (int i = 0; i < length; i += 4)
 			{
-				uint val = (uint)((data[i] << 24) + (data[i + 1] << 16) + (data[i + 2] << 8) + (data[i + 3] & 0xFF));
+				uint val = (uint)((data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF));
 				_data.Add(val);
 			}
 		}
@@ -231,15 +232,16 @@ namespace OBMETRO.Resources
 		private List<Rational> _data = new List<Rational>();
 
 		/// <summary>
-		/// Each value takes 8 bytes, a big-endian numerator followed by a big-endian denominator.
+		/// Each value takes 8 bytes, a little-endian numerator followed by a little-endian
+		/// denominator, as GDI+ holds them.
 		/// </summary>
 		public ImageMetaRationals(byte[] data, int length)
 		{
 			SetType(ImageMetaType.TypeRationals);
 			for (int i = 0; i < length; i += 8)
 			{
-				uint numA = (uint)((data[i] << 24) + (data[i + 1] << 16) + (data[i + 2] << 8) + (data[i + 3] & 0xFF));
-				uint numB = (uint)((data[i + 4] << 24) + (data[i + 5] << 16) + (data[i + 6] << 8) + (data[i + 7] & 0xFF));
+				uint numA = (uint)((data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF));
+				uint numB = (uint)((data[i + 7] << 24) + (data[i + 6] << 16) + (data[i + 5] << 8) + (data[i + 4] & 0xFF));
 				_data.Add(new Rational(numA, numB));
 			}
 		}
@@ -267,10 +269,10 @@ namespace OBMETRO.Resources
 			SetType(ImageMetaType.TypeSRationals);
 			for (int i = 0; i < length; i += 8)
 			{
-				// Bytes are read as big-endian. The shift of the first byte into the top bits
-				// yields the sign, so FF FF FF FF gives -1.
-				int numA = (data[i] << 24) + (data[i + 1] << 16) + (data[i + 2] << 8) + (data[i + 3] & 0xFF);
-				int numB = (data[i + 4] << 24) + (data[i + 5] << 16) + (data[i + 6] << 8) + (data[i + 7] & 0xFF);
+				// Bytes are read as little-endian, as GDI+ holds them. The shift of the last byte into
+				// the top bits yields the sign, so FF FF FF FF gives -1.
+				int numA = (data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF);
+				int numB = (data[i + 7] << 24) + (data[i + 6] << 16) + (data[i + 5] << 8) + (data[i + 4] & 0xFF);
 				_data.Add(new SRational(numA, numB));
 			}
 		}
@@ -299,7 +301,7 @@ namespace OBMETRO.Resources
 			SetType(ImageMetaType.TypeSLongs);
 			for (int i = 0; i < length; i += 4)
 			{
-				Int32 val = (data[i] << 24) + (data[i + 1] << 16) + (data[i + 2] << 8) + (data[i + 3] & 0xFF);
+				Int32 val = (data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF);
 				_data.Add(val);
 			}
 		}
@@ -311,9 +313,7 @@ namespace OBMETRO.Resources
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			foreach (Int32 num in _data)
 			{
-				// Printed as unsigned, so -1 appears as 4294967295 even though Value holds -1.
-				uint uInt = (uint)num;
-				sb.Append(uInt.ToString() + ",");
+				sb.Append(num.ToString() + ",");
 			}
 			return sb.ToString(0, sb.Length - 1);
 		}
@@ -329,7 +329,7 @@ namespace OBMETRO.Resources
 			SetType(ImageMetaType.TypeShorts);
 			for (int i = 0; i < length; i += 2)
 			{
-				UInt16 val = (UInt16)((data[i] << 8) + (data[i + 1] & 0xFF));
+				UInt16 val = (UInt16)((data[i + 1] << 8) + (data[i] & 0xFF));
 				_data.Add(val);
 			}
 		}

@@ -41,17 +41,17 @@ namespace OBMETRO.Resources
             using (MemoryStream mem = new MemoryStream(embdData))
             {
                 image = new Bitmap(mem);
-            }                     
-            //An element of the Bitmap Object remained linked to the PNG debug is enabled
-            //by reconstructing here we are sure that this object has no dependancies 
-            //to the data memory
-            _image = new Bitmap(image.Width,image.Height);
-            // The decoded picture is redrawn at the origin onto a new bitmap of the same pixel
-            // size. This leaves _image free of any tie to embdData or the stream.
-            using(var gra = Graphics.FromImage(_image))
-                gra.DrawImage(image, new Point(0, 0));                            
-            // Once copied, the decoded bitmap is no longer needed. _image holds its own pixels.
-            image.Dispose(); //<-Free alocated memory
+                //An element of the Bitmap Object remained linked to the PNG debug is enabled
+                //by reconstructing here we are sure that this object has no dependancies 
+                //to the data memory
+                _image = new Bitmap(image.Width,image.Height);
+                // The decoded picture is redrawn at the origin onto a new bitmap of the same pixel
+                // size. This leaves _image free of any tie to embdData or the stream.
+                using(var gra = Graphics.FromImage(_image))
+                    gra.DrawImage(image, new Point(0, 0));                            
+                // Once copied, the decoded bitmap is no longer needed. _image holds its own pixels.
+                image.Dispose(); //<-Free alocated memory
+            }
         }
 
         /// <summary>

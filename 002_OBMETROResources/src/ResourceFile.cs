@@ -35,8 +35,12 @@ namespace OBMETRO.Resources
 				{
 					break;
 				}
-				// An unknown type byte adds a null entry, which later name lookups dereference.
-				_resources.Add(Resource.ResourceFromData(resData));
+				// A record with an unknown type byte gives no resource and is skipped.
+				Resource res = Resource.ResourceFromData(resData);
+				if (res != null)
+				{
+					_resources.Add(res);
+				}
 				pos += len;
 			}
 		}
@@ -194,6 +198,7 @@ namespace OBMETRO.Resources
 			if (File.Exists(filename))
 			{
 				_fileName = filename;
+				_resources.Clear();
 				DecodeData(File.ReadAllBytes(_fileName));
 				_saved = true;
 			}
@@ -258,17 +263,18 @@ namespace OBMETRO.Resources
 					Directory.CreateDirectory(path);
 				}
 
+				// Every block is encoded before the file is opened, so a resource that cannot be
+				// encoded leaves the file as it was.
+				byte[] data = _header.AsDataBlock;
+				foreach (Resource r in _resources)
+				{
+					data = Helper.ByteArrayCombine(data, r.AsDataBlock);
+				}
 				// OpenOrCreate does not truncate. SetLength below cuts off any old tail left
 				// beyond the new data.
 				using (FileStream fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Write))
 				{
-					byte[] data = _header.AsDataBlock;
 					fs.Write(data, 0, data.Length);
-					foreach (Resource r in _resources)
-					{
-						data = r.AsDataBlock;
-						fs.Write(data, 0, data.Length);
-					}
 					fs.SetLength(fs.Position);
 					fs.Flush();
 
@@ -277,8 +283,9 @@ namespace OBMETRO.Resources
 					return true;
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				_lastError = ex.Message;
 			}
 			return false;
 		}

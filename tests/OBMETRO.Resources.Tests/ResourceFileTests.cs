@@ -113,6 +113,33 @@ public class ResourceFileTests
 	}
 
 	[Fact]
+	public void RecordOfUnknownTypeIsSkippedAndTheRestStillWork()
+	{
+		byte[] odd = new DataResource { Name = "Odd", Data = new byte[] { 1 } }.AsDataBlock;
+		odd[0] = 9;
+		byte[] bytes = new ResourceFile().AsBytes(new TextResource { Name = "Before", Text = "1" })
+			.Concat(odd).Concat(new TextResource { Name = "After", Text = "2" }.AsDataBlock).ToArray();
+		var file = new ResourceFile(bytes);
+		Assert.Equal(new[] { "Before", "After" }, file.Resources.Select(r => r.Name).ToArray());
+		Assert.Null(file.FindResource("Odd"));
+		Assert.True(file.AddResource(new DataResource { Name = "Odd", Data = new byte[0] }));
+		Assert.True(file.RemoveResource(ResourceType.Text, "After"));
+	}
+
+	[Fact]
+	public void FailedSaveSetsLastErrorAndLeavesTheFileAsItWas()
+	{
+		string name = TempFile();
+		Sample().SaveFile(name);
+		var file = new ResourceFile(name);
+		file.RemoveResource(ResourceType.Text, "Greeting");
+		file.AddResource(new ImageResource { Name = "NoImage" });
+		Assert.False(file.SaveFile());
+		Assert.NotEmpty(file.LastError);
+		AssertSample(ResourceFile.Load(name));
+	}
+
+	[Fact]
 	public void RecordLengthsAreBigEndianAndIncludeTheName()
 	{
 		byte[] block = new DataResource { Name = "ab", Data = new byte[300] }.AsDataBlock;
@@ -146,10 +173,11 @@ public class ResourceFileTests
 		return item;
 	}
 
+	// GDI+ holds property item values little-endian, and its type codes are 7 for undefined and 9 for signed longs.
 	[Fact]
 	public void PropertyItemsBecomeTypedMetadata()
 	{
-		var width = (ImageMetaUInt16s)ImageMeta.ImageMetaFromPropertyItem(Item(0x0100, ImageMetaType.TypeShorts, new byte[] { 1, 2, 0, 7 }));
+		var width = (ImageMetaUInt16s)ImageMeta.ImageMetaFromPropertyItem(Item(0x0100, ImageMetaType.TypeShorts, new byte[] { 2, 1, 7, 0 }));
 		Assert.Equal("ImageWidth", width.TagName);
 		Assert.Equal(ImageMetaType.TypeShorts, width.Type);
 		Assert.Equal(new ushort[] { 258, 7 }, width.Value);
@@ -158,9 +186,22 @@ public class ResourceFileTests
 		Assert.Equal("EquipMake", make.TagName);
 		Assert.Equal("AB", make.Text);
 
-		var res = (ImageMetaRationals)ImageMeta.ImageMetaFromPropertyItem(Item(0x011A, ImageMetaType.TypeRationals, new byte[] { 0, 0, 0, 72, 0, 0, 0, 1 }));
+		var res = (ImageMetaRationals)ImageMeta.ImageMetaFromPropertyItem(Item(0x011A, ImageMetaType.TypeRationals, new byte[] { 72, 0, 0, 0, 1, 0, 0, 0 }));
 		Assert.Equal(72u, res.Value[0].Numerator);
 		Assert.Equal("[72.1]", res.ToString());
+
+		var pixX = (ImageMetaUInt32s)ImageMeta.ImageMetaFromPropertyItem(Item(0xA002, ImageMetaType.TypeLongs, new byte[] { 0x20, 3, 0, 0 }));
+		Assert.Equal(new uint[] { 800 }, pixX.Value);
+
+		var bias = (ImageMetaSRationals)ImageMeta.ImageMetaFromPropertyItem(Item(0x9204, ImageMetaType.TypeSRationals, new byte[] { 0xFE, 0xFF, 0xFF, 0xFF, 3, 0, 0, 0 }));
+		Assert.Equal(new[] { -2, 3 }, new[] { bias.Value[0].Numerator, bias.Value[0].Denominator });
+
+		var slong = (ImageMetaInt32s)ImageMeta.ImageMetaFromPropertyItem(Item(0x0001, (ImageMetaType)9, new byte[] { 0xFE, 0xFF, 0xFF, 0xFF }));
+		Assert.Equal(ImageMetaType.TypeSLongs, slong.Type);
+		Assert.Equal(new[] { -2 }, slong.Value);
+
+		var undefined = ImageMeta.ImageMetaFromPropertyItem(Item(0x9000, (ImageMetaType)7, new byte[] { (byte)'0', (byte)'2', (byte)'2' }));
+		Assert.Equal(ImageMetaType.TypeUndefined, undefined.Type);
 
 		var unknown = ImageMeta.ImageMetaFromPropertyItem(Item(0x7777, ImageMetaType.TypeUndefined, new byte[1]));
 		Assert.Equal(ImageMetaType.TypeUndefined, unknown.Type);
