@@ -48,7 +48,7 @@ namespace OBMETRO.Resources
                 // The decoded picture is redrawn at the origin onto a new bitmap of the same pixel
                 // size. This leaves _image free of any tie to embdData or the stream.
                 using(var gra = Graphics.FromImage(_image))
-                    gra.DrawImage(image, new Point(0, 0));                            
+                    gra.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height));
                 // Once copied, the decoded bitmap is no longer needed. _image holds its own pixels.
                 image.Dispose(); //<-Free alocated memory
             }
