@@ -261,7 +261,7 @@ namespace TelviVia
                 {
                     this.dteBRARIVELEnd.SelectedDate = m_brarivel.valid_until;
                 }
-                foreach (var ppe in m_user.tblUserPPEs)
+                foreach (var ppe in m_user.tblUserPPEs.Where(d => d.location_id == m_location_id))
                 {
                     foreach (var item in lstPPE.Items)
                     {
@@ -334,7 +334,7 @@ namespace TelviVia
             JpegBitmapEncoder encoder = new JpegBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(imageC));
             encoder.Save(memStream);
-            return memStream.GetBuffer();
+            return memStream.ToArray();
         }
 
         private void SetFingerprintImage(bool HasFingerprints)

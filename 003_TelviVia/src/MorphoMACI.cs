@@ -1082,7 +1082,7 @@ namespace TelviVia
 
         public Int16 MA_DoorControl(bool grantAccess)
         {
-            int access = grantAccess ? 1 : 0;
+            int access = grantAccess ? 0 : 1;
             // ** Parameters ********** 
             // [in] DoorTimeClose - 'time given to open door in mss open = 350, close = 150 default = 0
             // [in] accesOk - < 0 light off and relay inactive > 0 light on and relay inactive = 0 light on and relay active 

@@ -117,8 +117,8 @@ namespace TelviVia
 					var factoryButton								= new FrameworkElementFactory(typeof(Button));
 			
 					factoryButton.SetValue(ContentProperty, "Sign Out");
-					// Every row's button shares this handler, which acts on the grid's selected
-					// row.
+					// Every row's button shares this handler, which selects the button's own row
+					// and acts on it.
 					factoryButton.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler(chkSignOut_Clicked));
 		
 					var dataTemplate								= new DataTemplate();
@@ -146,7 +146,8 @@ namespace TelviVia
 
 		private void chkSignOut_Clicked(object sender, RoutedEventArgs e)
 		{
-			// This needs a selected row whose ID matches exactly one time record.
+			// The button's own row is selected; its ID must match exactly one time record.
+			grdMuster.SelectedItem							= ((FrameworkElement)sender).DataContext;
 			var time										= m_soldarixEntities.tblTimes.Single(d => d.time_guid == (Guid)grdMuster.SelectedValue);
 
 			// With signed-out rows included, the button can be pressed on a row that is already
@@ -201,6 +202,7 @@ namespace TelviVia
 
 		private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			m_soldarixEntities.Dispose();
 			if (Owner != null)
 				Owner.Show();
 		}

@@ -116,10 +116,11 @@ namespace TelviVia
         }
 
         /// <summary>
-        /// Acts on the grid's selected row, not on the row the button sits in.
+        /// Selects the row the button sits in, then acts on it.
         /// </summary>
         private void chkDelete_Clicked(object sender, RoutedEventArgs e)
         {
+            grdReaders.SelectedItem = ((FrameworkElement)sender).DataContext;
             SoldarixEntities db = new SoldarixEntities();
             tblReader sr = (from d in db.tblReaders
                             where d.id == (Guid)grdReaders.SelectedValue
@@ -132,6 +133,7 @@ namespace TelviVia
 
         private void chkEdit_Clicked(object sender, RoutedEventArgs e)
         {
+            grdReaders.SelectedItem = ((FrameworkElement)sender).DataContext;
             Reader rdr = new Reader();
             rdr.reader_GUID = (Guid)grdReaders.SelectedValue;
             // First() throws if the device has no PC records.
@@ -146,6 +148,7 @@ namespace TelviVia
 
         private void chkPing_Clicked(object sender, RoutedEventArgs e)
         {
+            grdReaders.SelectedItem = ((FrameworkElement)sender).DataContext;
             SoldarixEntities db = new SoldarixEntities();
             tblReader sr = (from d in db.tblReaders
                             where d.id == (Guid)grdReaders.SelectedValue

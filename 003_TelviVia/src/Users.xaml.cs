@@ -96,8 +96,8 @@ namespace TelviVia
                     dc.Header = "";
                     FrameworkElementFactory fbutton = new FrameworkElementFactory(typeof(Button));
                     fbutton.SetValue(Button.ContentProperty, "Disable");
-                    // All three handlers act on the grid's selected row, not on the button's own
-                    // row data.
+                    // All three handlers first select the button's own row, then act on the grid's
+                    // selected row.
                     fbutton.AddHandler(Button.ClickEvent, new RoutedEventHandler(chkStatus_Clicked));
                     DataTemplate d1 = new DataTemplate();
                     d1.VisualTree = fbutton;
@@ -144,6 +144,7 @@ namespace TelviVia
             int enrolled, total;
             string result;
 
+						grdMuster.SelectedItem = ((FrameworkElement)sender).DataContext;
 						// A fresh context reads the user from the database, not from the grid's
 						// cached entities.
 						SoldarixEntities se = new SoldarixEntities();
@@ -156,6 +157,7 @@ namespace TelviVia
         // Change the status of the selected user from enabled to disabled
         void chkStatus_Clicked(object sender, RoutedEventArgs e)
         {
+						grdMuster.SelectedItem = ((FrameworkElement)sender).DataContext;
 						// This uses its own context, so SaveChanges here commits only this
 						// disable.
 						SoldarixEntities se = new SoldarixEntities();
@@ -164,11 +166,16 @@ namespace TelviVia
 						var tU = se.tblUsers.First( d => d.user_guid == (Guid)grdMuster.SelectedValue);
 						var tUL = tU.tblUserLocations.FirstOrDefault( d => d.location_id == location_id);
 						// Disabling clears the card flag and this site's induction and job-safety
-						// flags. Flags at other locations are left as they are.
-						var csc = tU.tblCSC.First();
-						csc.enabled = false;
-						tUL.is_inducted = false;
-						tUL.is_jobsafety = false;
+						// flags, where the user has a card record and a row for this site. Flags at
+						// other locations are left as they are.
+						var csc = tU.tblCSC.FirstOrDefault();
+						if( csc != null)
+							csc.enabled = false;
+						if( tUL != null)
+						{
+							tUL.is_inducted = false;
+							tUL.is_jobsafety = false;
+						}
 
             // The database is saved before the user is removed from the fingerprint readers.
             se.SaveChanges();
@@ -180,6 +187,7 @@ namespace TelviVia
         {            
             // The dialog is modal. The grid is rebuilt after it closes whatever the result, so
             // edits show up.
+            grdMuster.SelectedItem = ((FrameworkElement)sender).DataContext;
             AddUser au = new AddUser();
             au.User_GUID = (Guid)grdMuster.SelectedValue;
             au.ShowDialog();
@@ -200,7 +208,7 @@ namespace TelviVia
 				  // The rows are anonymous objects: the user is found by the row's ID.
 				  Guid id = (Guid)e.Row.Item.GetType().GetProperty("ID").GetValue(e.Row.Item, null);
 				  tblUser u = m_soldarixEntities.tblUsers.FirstOrDefault( d => d.user_guid == id);
-				  if( u != null && !u.tblCSC.First().enabled)
+				  if( u != null && u.tblCSC.Count > 0 && !u.tblCSC.First().enabled)
 				  {
 						e.Row.Background = new SolidColorBrush( Colors.Plum);
 				  }

@@ -85,6 +85,8 @@ namespace TelviVia.Utils
 
             if (!_cardData.ReadSuccess)
             {
+                // Import is hidden again, so a failed read can't be imported after a good one.
+                btnImport.Visibility = System.Windows.Visibility.Hidden;
                 MessageBox.Show("Unable to read card, please place the card on the reader and try again.", "Read Error");
                 return;
             }

@@ -1019,6 +1019,7 @@ namespace TelviVia.Utils
                             }
 
                             //Add all users
+                            userCounter = 0;
                             if (ma.CreateMATable())
                             {
                                 try
@@ -1030,7 +1031,7 @@ namespace TelviVia.Utils
                                         tblUserLocation ul = u.tblUserLocations.FirstOrDefault(d => d.location_id == location_id);
                                         DateTime? brarivel_expiry_rize = u.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
                                         Boolean access_level_bool = (ul != null && !u.is_offline && ul.is_inducted && ul.is_jobsafety && ul.access_level_id != 0 &&
-                                            (!(check_brarivel_expiry) || (brarivel_expiry_rize == dtNullDate || brarivel_expiry_rize >= DateTime.Now)));
+                                            (!(check_brarivel_expiry) || (brarivel_expiry_rize == dtNullDate || brarivel_expiry_rize == null || brarivel_expiry_rize >= DateTime.Now)));
 
                                         if (GetUserFPInfo(u, out fp1, out fp2))
                                         {

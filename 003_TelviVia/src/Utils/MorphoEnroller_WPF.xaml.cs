@@ -161,7 +161,9 @@ namespace TelviVia.Utils
         void device_ImageEvent(byte[] buffer, int width, int height, int resolution)
         {
             // The device sends 8-bit grey pixels. A capture index outside 1 to 3 draws nothing.
-            System.Windows.Media.Imaging.BitmapSource bmSource = HelperMethods.GetBitmapSource(CreateBitmap(buffer, width, height, true));
+            System.Windows.Media.Imaging.BitmapSource bmSource;
+            using (System.Drawing.Bitmap bitmap = CreateBitmap(buffer, width, height, true))
+                bmSource = HelperMethods.GetBitmapSource(bitmap);
             
             switch (_captureImageIndex)
             {

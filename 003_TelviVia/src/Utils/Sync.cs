@@ -135,7 +135,7 @@ namespace TelviVia.Utils
             {
                 if (_conflictTable != "")
                 {
-                    sbConflictResolutionMessage.AppendLine("Conflicts detected in " + thisProviderDatabase + " table " + _conflictTable);
+                    sbConflictResolutionMessage.AppendLine("Conflicts detected in " + _conflictDatabase + " table " + _conflictTable);
                     sbConflictResolutionMessage.AppendLine(" " + _conflictCount_ErrorsOccured + " ErrorsOccured");
                     sbConflictResolutionMessage.AppendLine(" " + _conflictCount_LocalDeleteRemoteDelete + " LocalDeleteRemoteDelete");
                     sbConflictResolutionMessage.AppendLine(" " + _conflictCount_LocalDeleteRemoteUpdate + " LocalDeleteRemoteUpdate");
