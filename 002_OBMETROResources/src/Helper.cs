@@ -13,13 +13,13 @@ namespace OBMETRO.Resources
 		{
 			// Prefixes the data with its length as 4 big-endian bytes, for example 300 bytes get
 			// the prefix 00 00 01 2C.
-			byte[] d2 = new byte[data.Length + 4];
-			d2[0] = (byte)(data.Length >> 24);
-			d2[1] = (byte)(data.Length >> 16);
-			d2[2] = (byte)(data.Length >> 8);
-			d2[3] = (byte)(data.Length & 0xFF);
-			Array.Copy(data, 0, d2, 4, data.Length);
-			return d2;
+			byte[] output = new byte[data.Length + 4];
+			output[0] = (byte)(data.Length >> 24);
+			output[1] = (byte)(data.Length >> 16);
+			output[2] = (byte)(data.Length >> 8);
+			output[3] = (byte)(data.Length & 0xFF);
+			Array.Copy(data, 0, output, 4, data.Length);
+			return output;
 		}
 
 		internal static byte[] DecodeData(byte[] data, ref long pos)
@@ -37,11 +37,9 @@ namespace OBMETRO.Resources
 		{
 			// The length prefix is 2 big-endian bytes, so a string longer than 65535 characters
 			// wraps. Length is counted in chars while ASCII writes one byte per char.
-			byte lenBa = (byte)(str.Length >> 8);
-			byte lenBb = (byte)(str.Length % 256);
 			byte[] header = new byte[2];
-			header[0] = lenBa;
-			header[1] = lenBb;
+			header[0] = (byte)(str.Length >> 8);
+			header[1] = (byte)(str.Length % 256);
 
 			return ByteArrayCombine(header, _ae.GetBytes(str));
 		}
@@ -100,8 +98,7 @@ namespace OBMETRO.Resources
 		{
 			// Copying into a new Bitmap keeps only the pixels. The image's property items are not
 			// carried over.
-			Bitmap bm = new Bitmap(srcImage);
-			return bm;
+			return new Bitmap(srcImage);
 		}
 
 	}

@@ -62,14 +62,14 @@ namespace OBMETRO.Resources
 			{
 				// The body is the name followed by an empty data block, so it holds a 4-byte zero
 				// length.
-				byte[] nDt = Helper.ByteArrayCombine(Helper.EncodeString(this.Name), Helper.EncodeData(new byte[0]));
+				byte[] body = Helper.ByteArrayCombine(Helper.EncodeString(this.Name), Helper.EncodeData(new byte[0]));
 				byte[] hdr = new byte[5];
 				hdr[0] = (byte)this.Type;
-				hdr[1] = (byte)(nDt.Length >> 24);
-				hdr[2] = (byte)(nDt.Length >> 16);
-				hdr[3] = (byte)(nDt.Length >> 8);
-				hdr[4] = (byte)(nDt.Length & 0xFF);
-				return Helper.ByteArrayCombine(hdr, nDt);
+				hdr[1] = (byte)(body.Length >> 24);
+				hdr[2] = (byte)(body.Length >> 16);
+				hdr[3] = (byte)(body.Length >> 8);
+				hdr[4] = (byte)(body.Length & 0xFF);
+				return Helper.ByteArrayCombine(hdr, body);
 			}
 		}
 
