@@ -240,9 +240,9 @@ namespace OBMETRO.Resources
 			SetType(ImageMetaType.TypeRationals);
 			for (int i = 0; i < length; i += 8)
 			{
-				uint numA = (uint)((data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF));
-				uint numB = (uint)((data[i + 7] << 24) + (data[i + 6] << 16) + (data[i + 5] << 8) + (data[i + 4] & 0xFF));
-				_data.Add(new Rational(numA, numB));
+				uint numerator = (uint)((data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF));
+				uint denominator = (uint)((data[i + 7] << 24) + (data[i + 6] << 16) + (data[i + 5] << 8) + (data[i + 4] & 0xFF));
+				_data.Add(new Rational(numerator, denominator));
 			}
 		}
 
@@ -271,9 +271,9 @@ namespace OBMETRO.Resources
 			{
 				// Bytes are read as little-endian, as GDI+ holds them. The shift of the last byte into
 				// the top bits yields the sign, so FF FF FF FF gives -1.
-				int numA = (data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF);
-				int numB = (data[i + 7] << 24) + (data[i + 6] << 16) + (data[i + 5] << 8) + (data[i + 4] & 0xFF);
-				_data.Add(new SRational(numA, numB));
+				int numerator = (data[i + 3] << 24) + (data[i + 2] << 16) + (data[i + 1] << 8) + (data[i] & 0xFF);
+				int denominator = (data[i + 7] << 24) + (data[i + 6] << 16) + (data[i + 5] << 8) + (data[i + 4] & 0xFF);
+				_data.Add(new SRational(numerator, denominator));
 			}
 		}
 
@@ -342,8 +342,7 @@ namespace OBMETRO.Resources
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			foreach (UInt16 num in _data)
 			{
-				uint uInt = (uint)num;
-				sb.Append(uInt.ToString() + ",");
+				sb.Append(num.ToString() + ",");
 			}
 			return sb.ToString(0, sb.Length - 1);
 		}

@@ -1,5 +1,3 @@
-#pragma warning disable 168, 219
-
 namespace OBMETRO.Resources
 {
     /// <summary>
