@@ -150,7 +150,7 @@ namespace TelviVia.Utils
                         // Checked first because with no readers the counter also equals the count.
                         if (activeReaders.Count() == 0)
                         {
-                            return_status = 1;
+                            return_status = Constants.MA_ERR_NO_ACTIVE_READERS;
                         }
                         else if (activeReaders.Count() == counter)
                         {
@@ -162,17 +162,17 @@ namespace TelviVia.Utils
                             }
                             else
                             {
-                                return_status = 7;
+                                return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                             }
                         }
                         else
                         {
-                            return_status = 10;
+                            return_status = Constants.MA_ERR_UNABLE_TO_RETRIEVE_EVENTS_FROM_ALL_READERS;
                         }
                     }
                     else
                     {
-                        return_status = 9;
+                        return_status = Constants.MA_ERR_INVALID_EVENT_LOG_PATH;
                     }
 
                     if (return_status != 0)
@@ -290,7 +290,7 @@ namespace TelviVia.Utils
                 {
                     HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
                     SoldarixException se1 = new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, se2, false, true);
-                    return_status = 7;
+                    return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
 
                 //Persist all changes
@@ -303,13 +303,13 @@ namespace TelviVia.Utils
                 catch (Exception se2)
                 {
                     HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception SaveChanges - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
-                    return_status = 7;
+                    return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
             }
             else
             {
                 SoldarixException se2 = new SoldarixException("AddLogEventsFromFile: Unable to find event log file: " + logFile, false, true);
-                return_status = 5;
+                return_status = Constants.MA_ERR_LOG_FILE_NOT_FOUND;
             }
 
             // Only a fully processed file is archived. A failed one stays in the folder and is
@@ -430,7 +430,7 @@ namespace TelviVia.Utils
                 }
                 SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet Exception - " + event_info, ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("PostEventLogsToTimesheet Exception - {0}:\nexception - {1} - {2} - {3}", event_info, ex.Message, ex.InnerException, ex.StackTrace));
-                return_status = 14;
+                return_status = Constants.MA_ERR_POSTING_EVENT_LOGS;
             }
 
             if (m_LogDebugMessages)
@@ -652,18 +652,18 @@ namespace TelviVia.Utils
                                 //move the file
                                 File.Move(logFilename, newFilename);
                             }
-                            return_status = File.Exists(logFilename) ? (short)8 : (short)0;
+                            return_status = File.Exists(logFilename) ? Constants.MA_ERR_ARCHIVING_LOG_FILE : Constants.MA_OK;
                         }
                     }
                     else
                     {
-                        return_status = 5;
+                        return_status = Constants.MA_ERR_LOG_FILE_NOT_FOUND;
                     }
                 }
             }
             catch
             {
-                return_status = 8;
+                return_status = Constants.MA_ERR_ARCHIVING_LOG_FILE;
             }
             return return_status;
         }
@@ -741,7 +741,7 @@ namespace TelviVia.Utils
             {
                 if (!GetUserFPInfo(userRec, out fp1, out fp2))
                 {
-                    return -50;
+                    return Constants.MA_ERR_NO_FP_FOUND;
                 }
             }
 
@@ -768,7 +768,7 @@ namespace TelviVia.Utils
             //Replace the user on the reader
             status = ma.MA_DeleteUser(fp_user_id);
             // A delete status of -26 is accepted as well as 0, so the add still goes ahead.
-            if (status == 0 || status == -26)
+            if (status == 0 || status == Constants.MA_ERR_USER_NOT_FOUND)
             {
                 status = ma.MA_AddUserRecord(fp_user_id, userRec.first_name, userRec.last_name, userRec.user_guid, access_level_bool, fp1, fp2, false);
             }
@@ -802,7 +802,7 @@ namespace TelviVia.Utils
                         {
                             short status = ma.MA_DeleteUser(reader_user_id);
 
-                            if (status != 0 && status != -26)
+                            if (status != 0 && status != Constants.MA_ERR_USER_NOT_FOUND)
                             {
                                 MessageBox.Show("Error deleting user with user id [" + reader_user_id + "] on reader :" + r.name + " [" + r.IPAddress + "], please seek assistance. This task will be attempted again during the next sync cycle\n\nMA_DeleteUser error code: " + status);
                             }
@@ -932,7 +932,7 @@ namespace TelviVia.Utils
 
                                 // -50 means the user has fewer than two templates. These users are
                                 // skipped without a report.
-                                bool error_not_caused_by_min_required_fp_parameters = status != 0 && status != -50;
+                                bool error_not_caused_by_min_required_fp_parameters = status != 0 && status != Constants.MA_ERR_NO_FP_FOUND;
                                 if (error_not_caused_by_min_required_fp_parameters)
                                 {
                                     SoldarixException se1 = new SoldarixException("SyncAllReadersUsingAddMethod: Error [" + status + "] exporting user " + x.first_name + " " + x.last_name + " (" + x.user_guid + ") to reader " + tr.name, false, true);
