@@ -250,7 +250,7 @@ namespace TelviVia.Utils
                             arrayLine = line.Split(charSeparators);
                             // A line that fails to parse or has fewer than five fields throws,
                             // which ends the file with status 7.
-                            event_datetime = Convert.ToDateTime(arrayLine[0]);
+                            event_datetime = Convert.ToDateTime(arrayLine[Constants.MA_FIELD_EVENT_TIME]);
                             el = se.tblEventLogs.FirstOrDefault(d => d.event_date == event_datetime && d.reader_name == reader_name);
                             if (el == null)
                             {
@@ -264,10 +264,10 @@ namespace TelviVia.Utils
 
                             el.reader_name = reader_name;
                             el.event_date = event_datetime;
-                            el.event_type = arrayLine[1];
-                            el.event_status = arrayLine[2];
-                            el.ident_type = arrayLine[3];
-                            el.user_reader_id = arrayLine[4];
+                            el.event_type = arrayLine[Constants.MA_FIELD_EVENT_TYPE];
+                            el.event_status = arrayLine[Constants.MA_FIELD_STATUS];
+                            el.ident_type = arrayLine[Constants.MA_FIELD_MATCH_TYPE];
+                            el.user_reader_id = arrayLine[Constants.MA_FIELD_ID];
                             el.user_guid = GetUserGuidFromTokenId(se, el.user_reader_id);
                             // Keeps what follows the fifth comma as found by IndexOfNth, so only
                             // the columns beyond the five stored above go into event_CSV.
@@ -399,10 +399,10 @@ namespace TelviVia.Utils
                     // and skipped.
                     switch (el.event_type)
                     {
-                        case "IDENT_IN":
+                        case Constants.MA_EVENT_TYPE_SIGNIN:
                             AddTimesheet(se, tu, device_id, location_id, el.event_date);
                             break;
-                        case "IDENT_OUT":
+                        case Constants.MA_EVENT_TYPE_SIGNOUT:
                             AddTimesheetLogout(se, tu, device_id, location_id, el.event_date);
                             break;
                         default:
