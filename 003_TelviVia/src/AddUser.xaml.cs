@@ -281,8 +281,8 @@ namespace TelviVia
                 UpdateJourneyTypeControls();
 
                 //Set fingerprint image
-                SetFingerprintImage(m_user.tblFingerPrints.Count(d => d.finger_position > 10 
-                    && d.finger_position <= 20) > 0);
+                SetFingerprintImage(m_user.tblFingerPrints.Count(d => d.finger_position > Constants.FP_INDEX_MORPHO_OFFSET 
+                    && d.finger_position <= Constants.FP_INDEX_MORPHO_OFFSET_MAX) > 0);
             }
             catch (Exception ex)
             {
@@ -782,8 +782,8 @@ namespace TelviVia
             if (fp1 != null && fp2 != null)
             {
                 var u = from b in user.tblFingerPrints
-                        where b.finger_position > 10 
-                            && b.finger_position <= 20
+                        where b.finger_position > Constants.FP_INDEX_MORPHO_OFFSET 
+                            && b.finger_position <= Constants.FP_INDEX_MORPHO_OFFSET_MAX
                         orderby b.finger_position
                         select b;
                 int i = 0;
@@ -799,11 +799,11 @@ namespace TelviVia
                                 // Positions are stored as FingerIndex + 10, so an index of 3 is
                                 // saved as 13. This keeps them inside the 11 to 20 range that this
                                 // method and SetUpUser read.
-                                fp.finger_position = (int)(fp1.FingerIndex) + 10;
+                                fp.finger_position = (int)(fp1.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                                 break;
                             case 2:
                                 fp.fingerprint_template = HelperMethods.SerializeToBinary<BasicFP>(GetBasicFPInfo(fp2));
-                                fp.finger_position = (int)(fp2.FingerIndex) + 10;
+                                fp.finger_position = (int)(fp2.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                                 break;
                             default:
                                 user.tblFingerPrints.Remove(fp);
@@ -823,11 +823,11 @@ namespace TelviVia
                     {
                         case 1:
                             fingerprint.fingerprint_template = HelperMethods.SerializeToBinary<BasicFP>(GetBasicFPInfo(fp1));
-                            fingerprint.finger_position = (int)(fp1.FingerIndex) + 10;
+                            fingerprint.finger_position = (int)(fp1.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                             break;
                         case 2:
                             fingerprint.fingerprint_template = HelperMethods.SerializeToBinary<BasicFP>(GetBasicFPInfo(fp2));
-                            fingerprint.finger_position = (int)(fp2.FingerIndex) + 10;
+                            fingerprint.finger_position = (int)(fp2.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                             break;
                     }
                     user.tblFingerPrints.Add(fingerprint);

@@ -1162,7 +1162,7 @@ namespace TelviVia.Utils
             fp2 = null;
             int nr = 0;
 
-            var fps = user.tblFingerPrints.Where(d => (d.finger_position > 10 && d.finger_position <= 20)).OrderBy(x => x.finger_position);
+            var fps = user.tblFingerPrints.Where(d => (d.finger_position > Constants.FP_INDEX_MORPHO_OFFSET && d.finger_position <= Constants.FP_INDEX_MORPHO_OFFSET_MAX)).OrderBy(x => x.finger_position);
             foreach (tblFingerPrint fp in fps)
             {
                 try
