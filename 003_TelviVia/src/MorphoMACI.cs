@@ -809,7 +809,7 @@ namespace TelviVia
             Int32 maFoundUserIndex = -1;
             byte[] toBytes = guid.ToByteArray();
             string strHex = BitConverter.ToString(toBytes).Replace("-", "");
-            if (MA_GetUserIndex(5, strHex, out maFoundUserIndex) == 0)
+            if (MA_GetUserIndex((int)FieldRecIndex.UGuid, strHex, out maFoundUserIndex) == 0)
                 MA_GetDataUserId(maFoundUserIndex, out maUserId);
             return maUserId;
         }
