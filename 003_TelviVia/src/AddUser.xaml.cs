@@ -256,8 +256,7 @@ namespace TelviVia
                 this.chkPassBack.IsChecked = m_brarivel.allow_passback;
                 // A stored DateTime.MinValue means no expiry was entered, so the picker is left
                 // blank rather than showing year 1.
-                DateTime def = new DateTime(1, 1, 1, 0, 0, 0);
-                if (m_brarivel.valid_until != null && m_brarivel.valid_until != def)
+                if (m_brarivel.valid_until != null && m_brarivel.valid_until != DateTime.MinValue)
                 {
                     this.dteBRARIVELEnd.SelectedDate = m_brarivel.valid_until;
                 }

@@ -732,8 +732,8 @@ namespace TelviVia.Utils
         public static short AddUpdateUserOnTerminal(MorphoMACI ma, tblUser userRec, int location_id, Boolean check_brarivel_expiry, BasicFP fp1, BasicFP fp2)
         {
             short status;
-            // Equal to DateTime.MinValue, and treated as an unset expiry.
-            DateTime dtNullDate = new DateTime(1, 1, 1, 0, 0, 0);
+            // Treated as an unset expiry.
+            DateTime dtNullDate = DateTime.MinValue;
             Boolean access_level_bool;
 
             //Lookup the finger template in object if not already set
@@ -979,7 +979,7 @@ namespace TelviVia.Utils
             String temp = "";
             BasicFP fp1 = null;
             BasicFP fp2 = null;
-            DateTime dtNullDate = new DateTime(1, 1, 1, 0, 0, 0);
+            DateTime dtNullDate = DateTime.MinValue;
 
             totalReaders = allReaders.Count(); ;
             readerSynced = 0;
