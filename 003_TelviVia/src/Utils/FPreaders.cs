@@ -50,8 +50,7 @@ namespace TelviVia.Utils
 
         public static MorphoMACI InitFP_Reader(string ip_Address, int port_Address, Guid reader_guid, string readerName = "")
         {
-            MorphoMACI mA_MACI = new MorphoMACI(ip_Address, port_Address, reader_guid, readerName);
-            return mA_MACI;
+            return new MorphoMACI(ip_Address, port_Address, reader_guid, readerName);
         }
 
 
@@ -281,7 +280,7 @@ namespace TelviVia.Utils
                             // which leaves it out of posting.
                             if (el.user_reader_id.Length > 0 && el.user_guid == Guid.Empty)
                             {
-                                SoldarixException se1 = new SoldarixException("AddLogEventsFromFile: error unable to lookup user guid on reader in event log file: " + logFile + ", at line " + linecounter + " for reader id " + el.user_reader_id, false, true);
+                                new SoldarixException("AddLogEventsFromFile: error unable to lookup user guid on reader in event log file: " + logFile + ", at line " + linecounter + " for reader id " + el.user_reader_id, false, true);
                             }
                         }
                     }
@@ -289,7 +288,7 @@ namespace TelviVia.Utils
                 catch (Exception se2)
                 {
                     HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
-                    SoldarixException se1 = new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, se2, false, true);
+                    new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, se2, false, true);
                     return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
 
@@ -308,7 +307,7 @@ namespace TelviVia.Utils
             }
             else
             {
-                SoldarixException se2 = new SoldarixException("AddLogEventsFromFile: Unable to find event log file: " + logFile, false, true);
+                new SoldarixException("AddLogEventsFromFile: Unable to find event log file: " + logFile, false, true);
                 return_status = Constants.MA_ERR_LOG_FILE_NOT_FOUND;
             }
 
@@ -383,7 +382,7 @@ namespace TelviVia.Utils
                             {
                                 HelperMethods.UpdateLogFile(String.Format("PostEventLogsToTimesheet 2: Processing event: {0}, {1}, {2}, {3}", el.event_type, el.user_reader_id, el.user_guid, el.event_date));
                             }
-                            SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet: Event user id [" + el.user_guid + "] not found in user table",
+                            new SoldarixException("PostEventLogsToTimesheet: Event user id [" + el.user_guid + "] not found in user table",
                                 new ApplicationException("Event: " + el.reader_name + " : " + el.event_date + " : " + el.event_type + " : " + el.event_status + " : " + el.ident_type + " : " + el.user_reader_id + " : " + el.event_CSV), false, true);
                             continue;
                         }
@@ -406,7 +405,7 @@ namespace TelviVia.Utils
                             AddTimesheetLogout(se, tu, device_id, location_id, el.event_date);
                             break;
                         default:
-                            SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet: Unknown event " + el.event_type + " at " + el.event_date + " for user " + tu.first_name + " " + tu.last_name + " not handled", false, true);
+                            new SoldarixException("PostEventLogsToTimesheet: Unknown event " + el.event_type + " at " + el.event_date + " for user " + tu.first_name + " " + tu.last_name + " not handled", false, true);
                             break;
                     }
                 }
@@ -428,7 +427,7 @@ namespace TelviVia.Utils
                 {
                     event_info = String.Format("Event: {0}, {1}, {2}, {3}", lastEvent.user_reader_id, lastEvent.user_guid, lastEvent.event_type, lastEvent.event_date);
                 }
-                SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet Exception - " + event_info, ex, true, true);
+                new SoldarixException("PostEventLogsToTimesheet Exception - " + event_info, ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("PostEventLogsToTimesheet Exception - {0}:\nexception - {1} - {2} - {3}", event_info, ex.Message, ex.InnerException, ex.StackTrace));
                 return_status = Constants.MA_ERR_POSTING_EVENT_LOGS;
             }
@@ -516,12 +515,12 @@ namespace TelviVia.Utils
                 if (!logoutSet)
                 {
                     AddTimesheet(se, tu, device_id, location_id, eventLogoutDateTime, eventLogoutDateTime);
-                    SoldarixException se1 = new SoldarixException("GetTimes: User " + tu.first_name + " " + tu.last_name + " (" + tu.user_guid + ") signed out at " + eventLogoutDateTime + " but no sign in record found", false, false);
+                    new SoldarixException("GetTimes: User " + tu.first_name + " " + tu.last_name + " (" + tu.user_guid + ") signed out at " + eventLogoutDateTime + " but no sign in record found", false, false);
                 }
             }
             catch (Exception ex)
             {
-                SoldarixException se1 = new SoldarixException("AddTimesheetLogout", ex, true, true);
+                new SoldarixException("AddTimesheetLogout", ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("AddTimesheetLogout: exception - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
             }
         }
@@ -570,7 +569,7 @@ namespace TelviVia.Utils
             }
             catch (Exception ex)
             {
-                SoldarixException se1 = new SoldarixException("AddTimesheet", ex, true, true);
+                new SoldarixException("AddTimesheet", ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("AddTimesheet: exception - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
             }
         }
@@ -705,7 +704,7 @@ namespace TelviVia.Utils
                         if (status != 0)
                         {
                             String msg = "Error [" + status + "], unable to add/update user details on fingerprint reader " + r.name + ". Will attempt operation again at the next sync cycle";
-                            SoldarixException se1 = new SoldarixException(msg, new ApplicationException("User " + userRec.first_name + " " + userRec.last_name + " (" + userRec.user_guid.ToString() + ")"), true, true);
+                            new SoldarixException(msg, new ApplicationException("User " + userRec.first_name + " " + userRec.last_name + " (" + userRec.user_guid.ToString() + ")"), true, true);
                             // The next sync then runs regardless of the interval.
                             ForceReaderSync = true;
                         }
@@ -811,7 +810,7 @@ namespace TelviVia.Utils
                     }
                     catch (Exception se)
                     {
-                        SoldarixException se1 = new SoldarixException("DeleteUserFromReaders", se, false, true);
+                        new SoldarixException("DeleteUserFromReaders", se, false, true);
                     }
                     finally
                     {
@@ -850,7 +849,7 @@ namespace TelviVia.Utils
                     }
                     catch (Exception se)
                     {
-                        SoldarixException se1 = new SoldarixException("UserEnrolled", se, false, true);
+                        new SoldarixException("UserEnrolled", se, false, true);
                     }
                     finally
                     {
@@ -935,7 +934,7 @@ namespace TelviVia.Utils
                                 bool error_not_caused_by_min_required_fp_parameters = status != 0 && status != Constants.MA_ERR_NO_FP_FOUND;
                                 if (error_not_caused_by_min_required_fp_parameters)
                                 {
-                                    SoldarixException se1 = new SoldarixException("SyncAllReadersUsingAddMethod: Error [" + status + "] exporting user " + x.first_name + " " + x.last_name + " (" + x.user_guid + ") to reader " + tr.name, false, true);
+                                    new SoldarixException("SyncAllReadersUsingAddMethod: Error [" + status + "] exporting user " + x.first_name + " " + x.last_name + " (" + x.user_guid + ") to reader " + tr.name, false, true);
                                 }
                             }
                             // Saves any reader ids newly generated by GetFingerPrintReaderTokenId
@@ -945,7 +944,7 @@ namespace TelviVia.Utils
                         }
                         catch (Exception ex)
                         {
-                            SoldarixException se1 = new SoldarixException("SyncAllReadersUsingAddMethod: Exception adding user " + temp + " to MA", ex, true, true);
+                            new SoldarixException("SyncAllReadersUsingAddMethod: Exception adding user " + temp + " to MA", ex, true, true);
                         }
                         finally
                         {
@@ -981,7 +980,7 @@ namespace TelviVia.Utils
             BasicFP fp2 = null;
             DateTime dtNullDate = DateTime.MinValue;
 
-            totalReaders = allReaders.Count(); ;
+            totalReaders = allReaders.Count();
             readerSynced = 0;
 
             //Readers come online periodically. To ensure new readers are available, syncing happens every "y" hrs.
@@ -1045,7 +1044,7 @@ namespace TelviVia.Utils
                                             }
                                             catch (Exception ex)
                                             {
-                                                SoldarixException se1 = new SoldarixException("SyncAllReadersUsingDownloadMethod: Error exporting user " + u.first_name + " " + u.last_name + ", guid " + u.user_guid + ", MA id " + fp_user_id, ex, false, true);
+                                                new SoldarixException("SyncAllReadersUsingDownloadMethod: Error exporting user " + u.first_name + " " + u.last_name + ", guid " + u.user_guid + ", MA id " + fp_user_id, ex, false, true);
                                             }
                                         }
                                     }
@@ -1070,7 +1069,7 @@ namespace TelviVia.Utils
                                     String msg = "SyncAllReaders: Sync download failed on reader " + tr.name.Trim() + " [" + tr.IPAddress.Trim() + "], error code " + status;
                                     // Shown to the user only when the sync was forced or
                                     // ForceExceptionDisplay is set.
-                                    SoldarixException se2 = new SoldarixException(msg, force_sync || showSyncErr, true);
+                                    new SoldarixException(msg, force_sync || showSyncErr, true);
                                 }
                                 else
                                     readerSynced++;
@@ -1188,7 +1187,7 @@ namespace TelviVia.Utils
                 }
                 catch (Exception se1)
                 {
-                    SoldarixException se = new SoldarixException("GetUserFPInfo: Exception reading user " + user.first_name + " " + user.last_name + " (" + user.user_guid + "), fingerprint :" + fp.fingerprint_guid, se1, true, true);
+                    new SoldarixException("GetUserFPInfo: Exception reading user " + user.first_name + " " + user.last_name + " (" + user.user_guid + "), fingerprint :" + fp.fingerprint_guid, se1, true, true);
                 }
             }
 
