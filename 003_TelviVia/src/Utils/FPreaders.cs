@@ -285,10 +285,10 @@ namespace TelviVia.Utils
                         }
                     }
                 }
-                catch (Exception se2)
+                catch (Exception ex)
                 {
-                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
-                    new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, se2, false, true);
+                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
+                    new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, ex, false, true);
                     return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
 
@@ -299,9 +299,9 @@ namespace TelviVia.Utils
                     // kept.
                     se.SaveChanges();
                 }
-                catch (Exception se2)
+                catch (Exception ex)
                 {
-                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception SaveChanges - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
+                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception SaveChanges - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
                     return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
             }
@@ -808,9 +808,9 @@ namespace TelviVia.Utils
                             finger_print_reader_id = reader_user_id;
                         }
                     }
-                    catch (Exception se)
+                    catch (Exception ex)
                     {
-                        new SoldarixException("DeleteUserFromReaders", se, false, true);
+                        new SoldarixException("DeleteUserFromReaders", ex, false, true);
                     }
                     finally
                     {
@@ -847,9 +847,9 @@ namespace TelviVia.Utils
 
                         msg += "--> " + tr.name + " [" + ma._IPAddress + "] - User Enrolled? " + enrolled + Environment.NewLine;
                     }
-                    catch (Exception se)
+                    catch (Exception ex)
                     {
-                        new SoldarixException("UserEnrolled", se, false, true);
+                        new SoldarixException("UserEnrolled", ex, false, true);
                     }
                     finally
                     {
@@ -1185,9 +1185,9 @@ namespace TelviVia.Utils
                 {
 
                 }
-                catch (Exception se1)
+                catch (Exception ex)
                 {
-                    new SoldarixException("GetUserFPInfo: Exception reading user " + user.first_name + " " + user.last_name + " (" + user.user_guid + "), fingerprint :" + fp.fingerprint_guid, se1, true, true);
+                    new SoldarixException("GetUserFPInfo: Exception reading user " + user.first_name + " " + user.last_name + " (" + user.user_guid + "), fingerprint :" + fp.fingerprint_guid, ex, true, true);
                 }
             }
 
