@@ -755,9 +755,9 @@ namespace TelviVia.Utils
             }
             else
             {
-                DateTime? brarivel_expiry_rize = userRec.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
+                DateTime? brarivel_expiry = userRec.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
                 access_level_bool = (!userRec.is_offline && ul.is_inducted && ul.is_jobsafety && ul.access_level_id != 0 &&
-                    (!(check_brarivel_expiry) || (brarivel_expiry_rize == dtNullDate || brarivel_expiry_rize == null || brarivel_expiry_rize >= DateTime.Now)));
+                    (!(check_brarivel_expiry) || (brarivel_expiry == dtNullDate || brarivel_expiry == null || brarivel_expiry >= DateTime.Now)));
             }
 
 
@@ -1028,9 +1028,9 @@ namespace TelviVia.Utils
                                         temp = u.first_name + " " + u.last_name + ", guid " + u.user_guid;
 
                                         tblUserLocation ul = u.tblUserLocations.FirstOrDefault(d => d.location_id == location_id);
-                                        DateTime? brarivel_expiry_rize = u.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
+                                        DateTime? brarivel_expiry = u.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
                                         Boolean access_level_bool = (ul != null && !u.is_offline && ul.is_inducted && ul.is_jobsafety && ul.access_level_id != 0 &&
-                                            (!(check_brarivel_expiry) || (brarivel_expiry_rize == dtNullDate || brarivel_expiry_rize == null || brarivel_expiry_rize >= DateTime.Now)));
+                                            (!(check_brarivel_expiry) || (brarivel_expiry == dtNullDate || brarivel_expiry == null || brarivel_expiry >= DateTime.Now)));
 
                                         if (GetUserFPInfo(u, out fp1, out fp2))
                                         {
