@@ -225,7 +225,7 @@ namespace TelviVia
                     {
                         // Only an existing template has values to show; a new one is filled on
                         // save.
-                        m_breamtemplate = m_user.tblBREEAMTemplates.Select(t => t).First();
+                        m_breamtemplate = m_user.tblBREEAMTemplates.First();
                         cmbJourneyType.SelectedValue = m_breamtemplate.journey_type_id;
                         cmbFuelType.SelectedValue = m_breamtemplate.fuel_type_id;
                         txtPostcode.Text = m_breamtemplate.postcode;
@@ -627,7 +627,7 @@ namespace TelviVia
                         // disabled for other journeys, so it and the postcode are only written
                         // when a fuel type is selected.
                         m_breamtemplate.journey_type_id = (int)cmbJourneyType.SelectedValue;
-                        m_breamtemplate.location_id = (int)m_location_id;
+                        m_breamtemplate.location_id = m_location_id;
                         if (cmbFuelType.SelectedValue != null) {
                             m_breamtemplate.fuel_type_id = (int)cmbFuelType.SelectedValue;
                             m_breamtemplate.postcode = txtPostcode.Text;
