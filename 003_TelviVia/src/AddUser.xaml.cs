@@ -40,7 +40,7 @@ namespace TelviVia
         private tblDevice m_device;
         private tblUser m_user;
         private TelviVia.Validation.User _user = new User();
-        private tblBREEAMTemplate m_breamtemplate;
+        private tblBREEAMTemplate m_breeamtemplate;
         
         private DataTable m_dtQualifications = new DataTable();
         String _ErrorMessage;
@@ -215,20 +215,20 @@ namespace TelviVia
                 {
                     if (m_user.tblBREEAMTemplates.Count() == 0)
                     {
-                        m_breamtemplate = new tblBREEAMTemplate();
-                        m_breamtemplate.id = Guid.NewGuid();
-                        m_breamtemplate.user_guid = m_user.user_guid;
-                        m_breamtemplate.location_id = m_location_id;
-                        m_user.tblBREEAMTemplates.Add(m_breamtemplate);
+                        m_breeamtemplate = new tblBREEAMTemplate();
+                        m_breeamtemplate.id = Guid.NewGuid();
+                        m_breeamtemplate.user_guid = m_user.user_guid;
+                        m_breeamtemplate.location_id = m_location_id;
+                        m_user.tblBREEAMTemplates.Add(m_breeamtemplate);
                     }
                     else
                     {
                         // Only an existing template has values to show; a new one is filled on
                         // save.
-                        m_breamtemplate = m_user.tblBREEAMTemplates.First();
-                        cmbJourneyType.SelectedValue = m_breamtemplate.journey_type_id;
-                        cmbFuelType.SelectedValue = m_breamtemplate.fuel_type_id;
-                        txtPostcode.Text = m_breamtemplate.postcode;
+                        m_breeamtemplate = m_user.tblBREEAMTemplates.First();
+                        cmbJourneyType.SelectedValue = m_breeamtemplate.journey_type_id;
+                        cmbFuelType.SelectedValue = m_breeamtemplate.fuel_type_id;
+                        txtPostcode.Text = m_breeamtemplate.postcode;
                     }
                 }
                 
@@ -571,11 +571,11 @@ namespace TelviVia
 
                         if (m_use_breeam)
                         {
-                            m_breamtemplate = new tblBREEAMTemplate();
-                            m_breamtemplate.id = Guid.NewGuid();
-                            m_breamtemplate.user_guid = m_user.user_guid;
-                            m_breamtemplate.location_id = m_location_id;
-                            m_user.tblBREEAMTemplates.Add(m_breamtemplate);
+                            m_breeamtemplate = new tblBREEAMTemplate();
+                            m_breeamtemplate.id = Guid.NewGuid();
+                            m_breeamtemplate.user_guid = m_user.user_guid;
+                            m_breeamtemplate.location_id = m_location_id;
+                            m_user.tblBREEAMTemplates.Add(m_breeamtemplate);
                         }
 
                         m_brarivel = new tblBRARIVEL();
@@ -626,11 +626,11 @@ namespace TelviVia
                         // BREEAM is on because the combo is then enabled. Fuel type can be
                         // disabled for other journeys, so it and the postcode are only written
                         // when a fuel type is selected.
-                        m_breamtemplate.journey_type_id = (int)cmbJourneyType.SelectedValue;
-                        m_breamtemplate.location_id = m_location_id;
+                        m_breeamtemplate.journey_type_id = (int)cmbJourneyType.SelectedValue;
+                        m_breeamtemplate.location_id = m_location_id;
                         if (cmbFuelType.SelectedValue != null) {
-                            m_breamtemplate.fuel_type_id = (int)cmbFuelType.SelectedValue;
-                            m_breamtemplate.postcode = txtPostcode.Text;
+                            m_breeamtemplate.fuel_type_id = (int)cmbFuelType.SelectedValue;
+                            m_breeamtemplate.postcode = txtPostcode.Text;
                         }
                     }
 
