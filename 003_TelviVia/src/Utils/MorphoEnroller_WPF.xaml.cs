@@ -405,9 +405,8 @@ namespace TelviVia.Utils
         {
             // A finger with no case below leaves this null, and it is passed on as is.
             Bitmap fingerHandImg = null;
-            FingerTypes fingerType = ft;
 
-            switch (fingerType)
+            switch (ft)
             {
                 case FingerTypes.Right_thumb:
                     fingerHandImg = TelviVia.Properties.Resources.Right_Hand_Image___01_Thumb_Hightlighted;
@@ -611,7 +610,7 @@ namespace TelviVia.Utils
                         }
                         else 
                         {
-                            MessageBox.Show(string.Format("Fingerprint consolidation failed, please scan again."));
+                            MessageBox.Show("Fingerprint consolidation failed, please scan again.");
                         }
                     }
                 }
