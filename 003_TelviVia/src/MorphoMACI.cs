@@ -638,7 +638,7 @@ namespace TelviVia
             Int16 authRet = -1;
             // The pre-decrement gives at most 3 attempts (retryMax 3, 2, 1); maResult and the
             // return value come from the last attempt made.
-            while ((--retryMax != 0))
+            while (--retryMax != 0)
             {
                 authRet = _oMAterminal.Authenticate(oMARec, (short)matchThreshold, 0, ref ret, 3000, 3000, 30000);
                 if (authRet == 0)
