@@ -27,7 +27,7 @@ namespace TelviVia
         {
             // Closing brings the owner window back into view; a window without an owner just
             // closes.
-            if ((this.Owner != null))
+            if (this.Owner != null)
             {
                 this.Owner.Show();
             }
@@ -40,9 +40,9 @@ namespace TelviVia
         
         private void LoadGrid()
         {
-            SoldarixEntities SoldarixEntities = new SoldarixEntities();
+            SoldarixEntities se = new SoldarixEntities();
             // A sign-in still open is one with no logoff_date. Newest sign-ins come first.
-            var query = (from d in SoldarixEntities.tblTimes.Include("tblUser.tblSupplier").Include("tblUser.tblUserType").Include("tblUser")
+            var query = (from d in se.tblTimes.Include("tblUser.tblSupplier").Include("tblUser.tblUserType").Include("tblUser")
                         where d.logoff_date == null
                         orderby d.login_date descending
                         select new
@@ -57,7 +57,7 @@ namespace TelviVia
                         });
             // ToList pulls the rows into memory so FormatDateTime runs as ordinary .NET code; LINQ
             // to Entities cannot translate it into SQL.
-            var results = from d in query.ToList().AsEnumerable()
+            var results = from d in query.ToList()
                           select new
                           {
                               ID = d.time_guid,
@@ -70,7 +70,7 @@ namespace TelviVia
                           };
             // The count is appended to the current title, so each call adds another suffix;
             // LoadGrid runs only once, from Loaded.
-            this.Title = (this.Title + (" - Total Users Signed In " + results.Count()));
+            this.Title = this.Title + " - Total Users Signed In " + results.Count();
             this.grdStatus.ItemsSource = null;
             this.grdStatus.Columns.Clear();
             this.grdStatus.AutoGenerateColumns = true;
@@ -91,7 +91,7 @@ namespace TelviVia
         private void btnPrint_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Controls.PrintDialog printDialog = new System.Windows.Controls.PrintDialog();
-            if ((printDialog.ShowDialog() == false))
+            if (printDialog.ShowDialog() == false)
             {
                 return;
             }
