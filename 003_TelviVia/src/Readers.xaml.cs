@@ -108,9 +108,9 @@ namespace TelviVia
             FrameworkElementFactory factory2 = new FrameworkElementFactory(typeof(Button));
             factory2.SetValue(ContentControl.ContentProperty, "Ping");
             factory2.AddHandler(Button.ClickEvent, new RoutedEventHandler(chkPing_Clicked));
-            DataTemplate cellTemplatestart = new DataTemplate();
-            cellTemplatestart.VisualTree = factory2;
-            pingcolumn.CellTemplate = cellTemplatestart;
+            DataTemplate cellTemplateping = new DataTemplate();
+            cellTemplateping.VisualTree = factory2;
+            pingcolumn.CellTemplate = cellTemplateping;
             grdReaders.Columns.Add(pingcolumn);
             grdReaders.SelectedIndex = idx;
         }
