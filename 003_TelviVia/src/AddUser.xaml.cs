@@ -40,7 +40,7 @@ namespace TelviVia
         private tblDevice m_device;
         private tblUser m_user;
         private TelviVia.Validation.User _user = new User();
-        private tblBREEAMTemplate m_breamtemplate;
+        private tblBREEAMTemplate m_breeamtemplate;
         
         private DataTable m_dtQualifications = new DataTable();
         String _ErrorMessage;
@@ -215,20 +215,20 @@ namespace TelviVia
                 {
                     if (m_user.tblBREEAMTemplates.Count() == 0)
                     {
-                        m_breamtemplate = new tblBREEAMTemplate();
-                        m_breamtemplate.id = Guid.NewGuid();
-                        m_breamtemplate.user_guid = m_user.user_guid;
-                        m_breamtemplate.location_id = m_location_id;
-                        m_user.tblBREEAMTemplates.Add(m_breamtemplate);
+                        m_breeamtemplate = new tblBREEAMTemplate();
+                        m_breeamtemplate.id = Guid.NewGuid();
+                        m_breeamtemplate.user_guid = m_user.user_guid;
+                        m_breeamtemplate.location_id = m_location_id;
+                        m_user.tblBREEAMTemplates.Add(m_breeamtemplate);
                     }
                     else
                     {
                         // Only an existing template has values to show; a new one is filled on
                         // save.
-                        m_breamtemplate = m_user.tblBREEAMTemplates.Select(t => t).First();
-                        cmbJourneyType.SelectedValue = m_breamtemplate.journey_type_id;
-                        cmbFuelType.SelectedValue = m_breamtemplate.fuel_type_id;
-                        txtPostcode.Text = m_breamtemplate.postcode;
+                        m_breeamtemplate = m_user.tblBREEAMTemplates.First();
+                        cmbJourneyType.SelectedValue = m_breeamtemplate.journey_type_id;
+                        cmbFuelType.SelectedValue = m_breeamtemplate.fuel_type_id;
+                        txtPostcode.Text = m_breeamtemplate.postcode;
                     }
                 }
                 
@@ -256,8 +256,7 @@ namespace TelviVia
                 this.chkPassBack.IsChecked = m_brarivel.allow_passback;
                 // A stored DateTime.MinValue means no expiry was entered, so the picker is left
                 // blank rather than showing year 1.
-                DateTime def = new DateTime(1, 1, 1, 0, 0, 0);
-                if (m_brarivel.valid_until != null && m_brarivel.valid_until != def)
+                if (m_brarivel.valid_until != null && m_brarivel.valid_until != DateTime.MinValue)
                 {
                     this.dteBRARIVELEnd.SelectedDate = m_brarivel.valid_until;
                 }
@@ -281,8 +280,8 @@ namespace TelviVia
                 UpdateJourneyTypeControls();
 
                 //Set fingerprint image
-                SetFingerprintImage(m_user.tblFingerPrints.Count(d => d.finger_position > 10 
-                    && d.finger_position <= 20) > 0);
+                SetFingerprintImage(m_user.tblFingerPrints.Count(d => d.finger_position > Constants.FP_INDEX_MORPHO_OFFSET 
+                    && d.finger_position <= Constants.FP_INDEX_MORPHO_OFFSET_MAX) > 0);
             }
             catch (Exception ex)
             {
@@ -572,11 +571,11 @@ namespace TelviVia
 
                         if (m_use_breeam)
                         {
-                            m_breamtemplate = new tblBREEAMTemplate();
-                            m_breamtemplate.id = Guid.NewGuid();
-                            m_breamtemplate.user_guid = m_user.user_guid;
-                            m_breamtemplate.location_id = m_location_id;
-                            m_user.tblBREEAMTemplates.Add(m_breamtemplate);
+                            m_breeamtemplate = new tblBREEAMTemplate();
+                            m_breeamtemplate.id = Guid.NewGuid();
+                            m_breeamtemplate.user_guid = m_user.user_guid;
+                            m_breeamtemplate.location_id = m_location_id;
+                            m_user.tblBREEAMTemplates.Add(m_breeamtemplate);
                         }
 
                         m_brarivel = new tblBRARIVEL();
@@ -627,11 +626,11 @@ namespace TelviVia
                         // BREEAM is on because the combo is then enabled. Fuel type can be
                         // disabled for other journeys, so it and the postcode are only written
                         // when a fuel type is selected.
-                        m_breamtemplate.journey_type_id = (int)cmbJourneyType.SelectedValue;
-                        m_breamtemplate.location_id = (int)m_location_id;
+                        m_breeamtemplate.journey_type_id = (int)cmbJourneyType.SelectedValue;
+                        m_breeamtemplate.location_id = m_location_id;
                         if (cmbFuelType.SelectedValue != null) {
-                            m_breamtemplate.fuel_type_id = (int)cmbFuelType.SelectedValue;
-                            m_breamtemplate.postcode = txtPostcode.Text;
+                            m_breeamtemplate.fuel_type_id = (int)cmbFuelType.SelectedValue;
+                            m_breeamtemplate.postcode = txtPostcode.Text;
                         }
                     }
 
@@ -782,8 +781,8 @@ namespace TelviVia
             if (fp1 != null && fp2 != null)
             {
                 var u = from b in user.tblFingerPrints
-                        where b.finger_position > 10 
-                            && b.finger_position <= 20
+                        where b.finger_position > Constants.FP_INDEX_MORPHO_OFFSET 
+                            && b.finger_position <= Constants.FP_INDEX_MORPHO_OFFSET_MAX
                         orderby b.finger_position
                         select b;
                 int i = 0;
@@ -799,11 +798,11 @@ namespace TelviVia
                                 // Positions are stored as FingerIndex + 10, so an index of 3 is
                                 // saved as 13. This keeps them inside the 11 to 20 range that this
                                 // method and SetUpUser read.
-                                fp.finger_position = (int)(fp1.FingerIndex) + 10;
+                                fp.finger_position = (int)(fp1.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                                 break;
                             case 2:
                                 fp.fingerprint_template = HelperMethods.SerializeToBinary<BasicFP>(GetBasicFPInfo(fp2));
-                                fp.finger_position = (int)(fp2.FingerIndex) + 10;
+                                fp.finger_position = (int)(fp2.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                                 break;
                             default:
                                 user.tblFingerPrints.Remove(fp);
@@ -823,11 +822,11 @@ namespace TelviVia
                     {
                         case 1:
                             fingerprint.fingerprint_template = HelperMethods.SerializeToBinary<BasicFP>(GetBasicFPInfo(fp1));
-                            fingerprint.finger_position = (int)(fp1.FingerIndex) + 10;
+                            fingerprint.finger_position = (int)(fp1.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                             break;
                         case 2:
                             fingerprint.fingerprint_template = HelperMethods.SerializeToBinary<BasicFP>(GetBasicFPInfo(fp2));
-                            fingerprint.finger_position = (int)(fp2.FingerIndex) + 10;
+                            fingerprint.finger_position = (int)(fp2.FingerIndex) + Constants.FP_INDEX_MORPHO_OFFSET;
                             break;
                     }
                     user.tblFingerPrints.Add(fingerprint);

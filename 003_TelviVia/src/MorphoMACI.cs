@@ -638,7 +638,7 @@ namespace TelviVia
             Int16 authRet = -1;
             // The pre-decrement gives at most 3 attempts (retryMax 3, 2, 1); maResult and the
             // return value come from the last attempt made.
-            while ((--retryMax != 0))
+            while (--retryMax != 0)
             {
                 authRet = _oMAterminal.Authenticate(oMARec, (short)matchThreshold, 0, ref ret, 3000, 3000, 30000);
                 if (authRet == 0)
@@ -809,7 +809,7 @@ namespace TelviVia
             Int32 maFoundUserIndex = -1;
             byte[] toBytes = guid.ToByteArray();
             string strHex = BitConverter.ToString(toBytes).Replace("-", "");
-            if (MA_GetUserIndex(5, strHex, out maFoundUserIndex) == 0)
+            if (MA_GetUserIndex((int)FieldRecIndex.UGuid, strHex, out maFoundUserIndex) == 0)
                 MA_GetDataUserId(maFoundUserIndex, out maUserId);
             return maUserId;
         }

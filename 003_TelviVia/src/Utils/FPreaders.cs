@@ -50,8 +50,7 @@ namespace TelviVia.Utils
 
         public static MorphoMACI InitFP_Reader(string ip_Address, int port_Address, Guid reader_guid, string readerName = "")
         {
-            MorphoMACI mA_MACI = new MorphoMACI(ip_Address, port_Address, reader_guid, readerName);
-            return mA_MACI;
+            return new MorphoMACI(ip_Address, port_Address, reader_guid, readerName);
         }
 
 
@@ -150,7 +149,7 @@ namespace TelviVia.Utils
                         // Checked first because with no readers the counter also equals the count.
                         if (activeReaders.Count() == 0)
                         {
-                            return_status = 1;
+                            return_status = Constants.MA_ERR_NO_ACTIVE_READERS;
                         }
                         else if (activeReaders.Count() == counter)
                         {
@@ -162,17 +161,17 @@ namespace TelviVia.Utils
                             }
                             else
                             {
-                                return_status = 7;
+                                return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                             }
                         }
                         else
                         {
-                            return_status = 10;
+                            return_status = Constants.MA_ERR_UNABLE_TO_RETRIEVE_EVENTS_FROM_ALL_READERS;
                         }
                     }
                     else
                     {
-                        return_status = 9;
+                        return_status = Constants.MA_ERR_INVALID_EVENT_LOG_PATH;
                     }
 
                     if (return_status != 0)
@@ -250,7 +249,7 @@ namespace TelviVia.Utils
                             arrayLine = line.Split(charSeparators);
                             // A line that fails to parse or has fewer than five fields throws,
                             // which ends the file with status 7.
-                            event_datetime = Convert.ToDateTime(arrayLine[0]);
+                            event_datetime = Convert.ToDateTime(arrayLine[Constants.MA_FIELD_EVENT_TIME]);
                             el = se.tblEventLogs.FirstOrDefault(d => d.event_date == event_datetime && d.reader_name == reader_name);
                             if (el == null)
                             {
@@ -264,10 +263,10 @@ namespace TelviVia.Utils
 
                             el.reader_name = reader_name;
                             el.event_date = event_datetime;
-                            el.event_type = arrayLine[1];
-                            el.event_status = arrayLine[2];
-                            el.ident_type = arrayLine[3];
-                            el.user_reader_id = arrayLine[4];
+                            el.event_type = arrayLine[Constants.MA_FIELD_EVENT_TYPE];
+                            el.event_status = arrayLine[Constants.MA_FIELD_STATUS];
+                            el.ident_type = arrayLine[Constants.MA_FIELD_MATCH_TYPE];
+                            el.user_reader_id = arrayLine[Constants.MA_FIELD_ID];
                             el.user_guid = GetUserGuidFromTokenId(se, el.user_reader_id);
                             // Keeps what follows the fifth comma as found by IndexOfNth, so only
                             // the columns beyond the five stored above go into event_CSV.
@@ -281,16 +280,16 @@ namespace TelviVia.Utils
                             // which leaves it out of posting.
                             if (el.user_reader_id.Length > 0 && el.user_guid == Guid.Empty)
                             {
-                                SoldarixException se1 = new SoldarixException("AddLogEventsFromFile: error unable to lookup user guid on reader in event log file: " + logFile + ", at line " + linecounter + " for reader id " + el.user_reader_id, false, true);
+                                new SoldarixException("AddLogEventsFromFile: error unable to lookup user guid on reader in event log file: " + logFile + ", at line " + linecounter + " for reader id " + el.user_reader_id, false, true);
                             }
                         }
                     }
                 }
-                catch (Exception se2)
+                catch (Exception ex)
                 {
-                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
-                    SoldarixException se1 = new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, se2, false, true);
-                    return_status = 7;
+                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
+                    new SoldarixException("AddLogEventsFromFile: Exception error processing event log file: " + logFile + ", at line " + linecounter, ex, false, true);
+                    return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
 
                 //Persist all changes
@@ -300,16 +299,16 @@ namespace TelviVia.Utils
                     // kept.
                     se.SaveChanges();
                 }
-                catch (Exception se2)
+                catch (Exception ex)
                 {
-                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception SaveChanges - {0} - {1} - {2}", se2.Message, se2.InnerException, se2.StackTrace));
-                    return_status = 7;
+                    HelperMethods.UpdateLogFile(String.Format("AddLogEventsFromFile Exception SaveChanges - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
+                    return_status = Constants.MA_ERR_PROCESSING_LOG_FILE;
                 }
             }
             else
             {
-                SoldarixException se2 = new SoldarixException("AddLogEventsFromFile: Unable to find event log file: " + logFile, false, true);
-                return_status = 5;
+                new SoldarixException("AddLogEventsFromFile: Unable to find event log file: " + logFile, false, true);
+                return_status = Constants.MA_ERR_LOG_FILE_NOT_FOUND;
             }
 
             // Only a fully processed file is archived. A failed one stays in the folder and is
@@ -383,7 +382,7 @@ namespace TelviVia.Utils
                             {
                                 HelperMethods.UpdateLogFile(String.Format("PostEventLogsToTimesheet 2: Processing event: {0}, {1}, {2}, {3}", el.event_type, el.user_reader_id, el.user_guid, el.event_date));
                             }
-                            SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet: Event user id [" + el.user_guid + "] not found in user table",
+                            new SoldarixException("PostEventLogsToTimesheet: Event user id [" + el.user_guid + "] not found in user table",
                                 new ApplicationException("Event: " + el.reader_name + " : " + el.event_date + " : " + el.event_type + " : " + el.event_status + " : " + el.ident_type + " : " + el.user_reader_id + " : " + el.event_CSV), false, true);
                             continue;
                         }
@@ -399,14 +398,14 @@ namespace TelviVia.Utils
                     // and skipped.
                     switch (el.event_type)
                     {
-                        case "IDENT_IN":
+                        case Constants.MA_EVENT_TYPE_SIGNIN:
                             AddTimesheet(se, tu, device_id, location_id, el.event_date);
                             break;
-                        case "IDENT_OUT":
+                        case Constants.MA_EVENT_TYPE_SIGNOUT:
                             AddTimesheetLogout(se, tu, device_id, location_id, el.event_date);
                             break;
                         default:
-                            SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet: Unknown event " + el.event_type + " at " + el.event_date + " for user " + tu.first_name + " " + tu.last_name + " not handled", false, true);
+                            new SoldarixException("PostEventLogsToTimesheet: Unknown event " + el.event_type + " at " + el.event_date + " for user " + tu.first_name + " " + tu.last_name + " not handled", false, true);
                             break;
                     }
                 }
@@ -428,9 +427,9 @@ namespace TelviVia.Utils
                 {
                     event_info = String.Format("Event: {0}, {1}, {2}, {3}", lastEvent.user_reader_id, lastEvent.user_guid, lastEvent.event_type, lastEvent.event_date);
                 }
-                SoldarixException se1 = new SoldarixException("PostEventLogsToTimesheet Exception - " + event_info, ex, true, true);
+                new SoldarixException("PostEventLogsToTimesheet Exception - " + event_info, ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("PostEventLogsToTimesheet Exception - {0}:\nexception - {1} - {2} - {3}", event_info, ex.Message, ex.InnerException, ex.StackTrace));
-                return_status = 14;
+                return_status = Constants.MA_ERR_POSTING_EVENT_LOGS;
             }
 
             if (m_LogDebugMessages)
@@ -516,12 +515,12 @@ namespace TelviVia.Utils
                 if (!logoutSet)
                 {
                     AddTimesheet(se, tu, device_id, location_id, eventLogoutDateTime, eventLogoutDateTime);
-                    SoldarixException se1 = new SoldarixException("GetTimes: User " + tu.first_name + " " + tu.last_name + " (" + tu.user_guid + ") signed out at " + eventLogoutDateTime + " but no sign in record found", false, false);
+                    new SoldarixException("GetTimes: User " + tu.first_name + " " + tu.last_name + " (" + tu.user_guid + ") signed out at " + eventLogoutDateTime + " but no sign in record found", false, false);
                 }
             }
             catch (Exception ex)
             {
-                SoldarixException se1 = new SoldarixException("AddTimesheetLogout", ex, true, true);
+                new SoldarixException("AddTimesheetLogout", ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("AddTimesheetLogout: exception - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
             }
         }
@@ -570,7 +569,7 @@ namespace TelviVia.Utils
             }
             catch (Exception ex)
             {
-                SoldarixException se1 = new SoldarixException("AddTimesheet", ex, true, true);
+                new SoldarixException("AddTimesheet", ex, true, true);
                 HelperMethods.UpdateLogFile(String.Format("AddTimesheet: exception - {0} - {1} - {2}", ex.Message, ex.InnerException, ex.StackTrace));
             }
         }
@@ -652,18 +651,18 @@ namespace TelviVia.Utils
                                 //move the file
                                 File.Move(logFilename, newFilename);
                             }
-                            return_status = File.Exists(logFilename) ? (short)8 : (short)0;
+                            return_status = File.Exists(logFilename) ? Constants.MA_ERR_ARCHIVING_LOG_FILE : Constants.MA_OK;
                         }
                     }
                     else
                     {
-                        return_status = 5;
+                        return_status = Constants.MA_ERR_LOG_FILE_NOT_FOUND;
                     }
                 }
             }
             catch
             {
-                return_status = 8;
+                return_status = Constants.MA_ERR_ARCHIVING_LOG_FILE;
             }
             return return_status;
         }
@@ -705,7 +704,7 @@ namespace TelviVia.Utils
                         if (status != 0)
                         {
                             String msg = "Error [" + status + "], unable to add/update user details on fingerprint reader " + r.name + ". Will attempt operation again at the next sync cycle";
-                            SoldarixException se1 = new SoldarixException(msg, new ApplicationException("User " + userRec.first_name + " " + userRec.last_name + " (" + userRec.user_guid.ToString() + ")"), true, true);
+                            new SoldarixException(msg, new ApplicationException("User " + userRec.first_name + " " + userRec.last_name + " (" + userRec.user_guid.ToString() + ")"), true, true);
                             // The next sync then runs regardless of the interval.
                             ForceReaderSync = true;
                         }
@@ -732,8 +731,8 @@ namespace TelviVia.Utils
         public static short AddUpdateUserOnTerminal(MorphoMACI ma, tblUser userRec, int location_id, Boolean check_brarivel_expiry, BasicFP fp1, BasicFP fp2)
         {
             short status;
-            // Equal to DateTime.MinValue, and treated as an unset expiry.
-            DateTime dtNullDate = new DateTime(1, 1, 1, 0, 0, 0);
+            // Treated as an unset expiry.
+            DateTime dtNullDate = DateTime.MinValue;
             Boolean access_level_bool;
 
             //Lookup the finger template in object if not already set
@@ -741,7 +740,7 @@ namespace TelviVia.Utils
             {
                 if (!GetUserFPInfo(userRec, out fp1, out fp2))
                 {
-                    return -50;
+                    return Constants.MA_ERR_NO_FP_FOUND;
                 }
             }
 
@@ -756,9 +755,9 @@ namespace TelviVia.Utils
             }
             else
             {
-                DateTime? brarivel_expiry_rize = userRec.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
+                DateTime? brarivel_expiry = userRec.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
                 access_level_bool = (!userRec.is_offline && ul.is_inducted && ul.is_jobsafety && ul.access_level_id != 0 &&
-                    (!(check_brarivel_expiry) || (brarivel_expiry_rize == dtNullDate || brarivel_expiry_rize == null || brarivel_expiry_rize >= DateTime.Now)));
+                    (!(check_brarivel_expiry) || (brarivel_expiry == dtNullDate || brarivel_expiry == null || brarivel_expiry >= DateTime.Now)));
             }
 
 
@@ -768,7 +767,7 @@ namespace TelviVia.Utils
             //Replace the user on the reader
             status = ma.MA_DeleteUser(fp_user_id);
             // A delete status of -26 is accepted as well as 0, so the add still goes ahead.
-            if (status == 0 || status == -26)
+            if (status == 0 || status == Constants.MA_ERR_USER_NOT_FOUND)
             {
                 status = ma.MA_AddUserRecord(fp_user_id, userRec.first_name, userRec.last_name, userRec.user_guid, access_level_bool, fp1, fp2, false);
             }
@@ -802,16 +801,16 @@ namespace TelviVia.Utils
                         {
                             short status = ma.MA_DeleteUser(reader_user_id);
 
-                            if (status != 0 && status != -26)
+                            if (status != 0 && status != Constants.MA_ERR_USER_NOT_FOUND)
                             {
                                 MessageBox.Show("Error deleting user with user id [" + reader_user_id + "] on reader :" + r.name + " [" + r.IPAddress + "], please seek assistance. This task will be attempted again during the next sync cycle\n\nMA_DeleteUser error code: " + status);
                             }
                             finger_print_reader_id = reader_user_id;
                         }
                     }
-                    catch (Exception se)
+                    catch (Exception ex)
                     {
-                        SoldarixException se1 = new SoldarixException("DeleteUserFromReaders", se, false, true);
+                        new SoldarixException("DeleteUserFromReaders", ex, false, true);
                     }
                     finally
                     {
@@ -848,9 +847,9 @@ namespace TelviVia.Utils
 
                         msg += "--> " + tr.name + " [" + ma._IPAddress + "] - User Enrolled? " + enrolled + Environment.NewLine;
                     }
-                    catch (Exception se)
+                    catch (Exception ex)
                     {
-                        SoldarixException se1 = new SoldarixException("UserEnrolled", se, false, true);
+                        new SoldarixException("UserEnrolled", ex, false, true);
                     }
                     finally
                     {
@@ -932,10 +931,10 @@ namespace TelviVia.Utils
 
                                 // -50 means the user has fewer than two templates. These users are
                                 // skipped without a report.
-                                bool error_not_caused_by_min_required_fp_parameters = status != 0 && status != -50;
+                                bool error_not_caused_by_min_required_fp_parameters = status != 0 && status != Constants.MA_ERR_NO_FP_FOUND;
                                 if (error_not_caused_by_min_required_fp_parameters)
                                 {
-                                    SoldarixException se1 = new SoldarixException("SyncAllReadersUsingAddMethod: Error [" + status + "] exporting user " + x.first_name + " " + x.last_name + " (" + x.user_guid + ") to reader " + tr.name, false, true);
+                                    new SoldarixException("SyncAllReadersUsingAddMethod: Error [" + status + "] exporting user " + x.first_name + " " + x.last_name + " (" + x.user_guid + ") to reader " + tr.name, false, true);
                                 }
                             }
                             // Saves any reader ids newly generated by GetFingerPrintReaderTokenId
@@ -945,7 +944,7 @@ namespace TelviVia.Utils
                         }
                         catch (Exception ex)
                         {
-                            SoldarixException se1 = new SoldarixException("SyncAllReadersUsingAddMethod: Exception adding user " + temp + " to MA", ex, true, true);
+                            new SoldarixException("SyncAllReadersUsingAddMethod: Exception adding user " + temp + " to MA", ex, true, true);
                         }
                         finally
                         {
@@ -979,9 +978,9 @@ namespace TelviVia.Utils
             String temp = "";
             BasicFP fp1 = null;
             BasicFP fp2 = null;
-            DateTime dtNullDate = new DateTime(1, 1, 1, 0, 0, 0);
+            DateTime dtNullDate = DateTime.MinValue;
 
-            totalReaders = allReaders.Count(); ;
+            totalReaders = allReaders.Count();
             readerSynced = 0;
 
             //Readers come online periodically. To ensure new readers are available, syncing happens every "y" hrs.
@@ -1029,9 +1028,9 @@ namespace TelviVia.Utils
                                         temp = u.first_name + " " + u.last_name + ", guid " + u.user_guid;
 
                                         tblUserLocation ul = u.tblUserLocations.FirstOrDefault(d => d.location_id == location_id);
-                                        DateTime? brarivel_expiry_rize = u.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
+                                        DateTime? brarivel_expiry = u.tblCSC.DefaultIfEmpty(new tblBRARIVEL()).First().valid_until;
                                         Boolean access_level_bool = (ul != null && !u.is_offline && ul.is_inducted && ul.is_jobsafety && ul.access_level_id != 0 &&
-                                            (!(check_brarivel_expiry) || (brarivel_expiry_rize == dtNullDate || brarivel_expiry_rize == null || brarivel_expiry_rize >= DateTime.Now)));
+                                            (!(check_brarivel_expiry) || (brarivel_expiry == dtNullDate || brarivel_expiry == null || brarivel_expiry >= DateTime.Now)));
 
                                         if (GetUserFPInfo(u, out fp1, out fp2))
                                         {
@@ -1045,7 +1044,7 @@ namespace TelviVia.Utils
                                             }
                                             catch (Exception ex)
                                             {
-                                                SoldarixException se1 = new SoldarixException("SyncAllReadersUsingDownloadMethod: Error exporting user " + u.first_name + " " + u.last_name + ", guid " + u.user_guid + ", MA id " + fp_user_id, ex, false, true);
+                                                new SoldarixException("SyncAllReadersUsingDownloadMethod: Error exporting user " + u.first_name + " " + u.last_name + ", guid " + u.user_guid + ", MA id " + fp_user_id, ex, false, true);
                                             }
                                         }
                                     }
@@ -1070,7 +1069,7 @@ namespace TelviVia.Utils
                                     String msg = "SyncAllReaders: Sync download failed on reader " + tr.name.Trim() + " [" + tr.IPAddress.Trim() + "], error code " + status;
                                     // Shown to the user only when the sync was forced or
                                     // ForceExceptionDisplay is set.
-                                    SoldarixException se2 = new SoldarixException(msg, force_sync || showSyncErr, true);
+                                    new SoldarixException(msg, force_sync || showSyncErr, true);
                                 }
                                 else
                                     readerSynced++;
@@ -1162,7 +1161,7 @@ namespace TelviVia.Utils
             fp2 = null;
             int nr = 0;
 
-            var fps = user.tblFingerPrints.Where(d => (d.finger_position > 10 && d.finger_position <= 20)).OrderBy(x => x.finger_position);
+            var fps = user.tblFingerPrints.Where(d => (d.finger_position > Constants.FP_INDEX_MORPHO_OFFSET && d.finger_position <= Constants.FP_INDEX_MORPHO_OFFSET_MAX)).OrderBy(x => x.finger_position);
             foreach (tblFingerPrint fp in fps)
             {
                 try
@@ -1186,9 +1185,9 @@ namespace TelviVia.Utils
                 {
 
                 }
-                catch (Exception se1)
+                catch (Exception ex)
                 {
-                    SoldarixException se = new SoldarixException("GetUserFPInfo: Exception reading user " + user.first_name + " " + user.last_name + " (" + user.user_guid + "), fingerprint :" + fp.fingerprint_guid, se1, true, true);
+                    new SoldarixException("GetUserFPInfo: Exception reading user " + user.first_name + " " + user.last_name + " (" + user.user_guid + "), fingerprint :" + fp.fingerprint_guid, ex, true, true);
                 }
             }
 
