@@ -8,7 +8,7 @@ namespace OBMETRO.BRARIVEL.API.WebService
 {
     /// <summary>
     /// SOAP client (document/literal, wrapped) of the online card service. The web methods and the
-    /// data classes of FenteNixSource.cs share one namespace, SoapNamespace. One instance is
+    /// data classes of Reference.cs share one namespace, SoapNamespace. One instance is
     /// shared by every Online object, so the calls hold a lock and go out one at a time.
     /// </summary>
     [DesignerCategory("code")]
