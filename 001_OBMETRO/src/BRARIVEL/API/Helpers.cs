@@ -305,7 +305,7 @@ namespace OBMETRO.BRARIVEL.API
 		public static byte[] HexStringToByteArray(string HexString)
 		{
 			// Assumes an even number of characters
-			int l_NumberChars = (int)(HexString.Length / 2);
+			int l_NumberChars = HexString.Length / 2;
 			byte[] l_Bytes = new byte[l_NumberChars];
 			for (int i = 0; i < l_NumberChars; i++)
 			{
@@ -618,10 +618,7 @@ namespace OBMETRO.BRARIVEL.API
 				MemoryStream tempStream = new MemoryStream();
 				img.Save(tempStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 				img.Dispose();
-				byte[] result = tempStream.ToArray();
-				byte[] result2 = new byte[result.Length];
-				Array.Copy(result, result2, result.Length);
-				return result2;
+				return tempStream.ToArray();
 			}
 			else
 			{
@@ -636,10 +633,7 @@ namespace OBMETRO.BRARIVEL.API
 				// Got an image - convert to a byte[]
 				MemoryStream tempStream = new MemoryStream();
 				img.Save(tempStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-				byte[] result = tempStream.ToArray();
-				byte[] result2 = new byte[result.Length];
-				Array.Copy(result, result2, result.Length);
-				return result2;
+				return tempStream.ToArray();
 			}
 			else
 			{
