@@ -254,15 +254,4 @@ namespace OBMETRO.BRARIVEL.API.Readers
             return String.Format("PC/SC error 0x{0:X8}", returnValue);
         }
     }
-
-    namespace Scard
-    {
-        /// <summary>
-        /// The PC/SC constants under the name SCReader uses.
-        /// </summary>
-        internal static class Constants
-        {
-            public const uint SCARD_S_SUCCESS = PCSCImports.SCARD_S_SUCCESS;
-        }
-    }
 }

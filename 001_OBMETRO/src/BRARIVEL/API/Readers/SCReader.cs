@@ -50,7 +50,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
 			IntPtr context = IntPtr.Zero;
 
 			UInt32 rv = PCSCImports.SCardEstablishContext(scopeContext, brokenParam2, brokenParam3, ref context);
-			if (rv != (uint)Scard.Constants.SCARD_S_SUCCESS)
+			if (rv != PCSCImports.SCARD_S_SUCCESS)
 			{
 				LastError = PCSCImports.ErrorString(rv);
 				Handle = 0;
@@ -76,7 +76,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
 
 			// Just close it down. No disconnects protocol messages need to be sent.
 			UInt32 rv = PCSCImports.SCardReleaseContext((IntPtr)Context);
-			if (rv != (uint)Scard.Constants.SCARD_S_SUCCESS)
+			if (rv != PCSCImports.SCARD_S_SUCCESS)
 			{
 				LastError = PCSCImports.ErrorString(rv);
 				// We can't fail here.
