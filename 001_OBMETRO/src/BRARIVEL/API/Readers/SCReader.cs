@@ -45,11 +45,11 @@ namespace OBMETRO.BRARIVEL.API.Readers
 			}
 
 			UInt32 scopeContext = 0;
-			UInt32 brokenParam2 = 0;
-			UInt32 brokenParam3 = 0;
+			UInt32 reserved1 = 0;
+			UInt32 reserved2 = 0;
 			IntPtr context = IntPtr.Zero;
 
-			UInt32 rv = PCSCImports.SCardEstablishContext(scopeContext, brokenParam2, brokenParam3, ref context);
+			UInt32 rv = PCSCImports.SCardEstablishContext(scopeContext, reserved1, reserved2, ref context);
 			if (rv != PCSCImports.SCARD_S_SUCCESS)
 			{
 				LastError = PCSCImports.ErrorString(rv);
