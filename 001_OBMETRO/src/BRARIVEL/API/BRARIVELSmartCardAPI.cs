@@ -47,7 +47,7 @@ namespace BRARIVEL.API
             IntPtr Context = IntPtr.Zero;
             Result = OBMETRO.BRARIVEL.API.Readers.PCSCImports.SCardEstablishContext(Scope, Hint, Hint, ref Context);
 
-            if (Result != 0) 
+            if (Result != PCSCImports.SCARD_S_SUCCESS) 
                 return false;
 
             StringBuilder sb = new StringBuilder();
@@ -65,7 +65,7 @@ namespace BRARIVEL.API
                 foreach (string r in Rdrs.data)
                     sb.AppendFormat("{0},", r);
             }
-            if (Rdrs.returnValue != 0 || Rdrs.data.Length == 0)
+            if (Rdrs.returnValue != PCSCImports.SCARD_S_SUCCESS || Rdrs.data.Length == 0)
             {
                 PCSCImports.SCardReleaseContext(Context);
                 return false;
@@ -77,7 +77,7 @@ namespace BRARIVEL.API
                 if (!String.IsNullOrEmpty(group))
                 {
                     PCSCImports.OBMETROStringA Names = PCSCImports.GetReaderNames(Context.ToInt64(), group);
-                    if (Names.returnValue == 0)
+                    if (Names.returnValue == PCSCImports.SCARD_S_SUCCESS)
                     {
                         // sb is rebuilt for each group and ends up holding only the last group's
                         // names. It is never read after this.

@@ -66,11 +66,11 @@ namespace OBMETRO.BRARIVEL.API.Readers
             byte PROT = 0;
             // Protocol 1 maps to marker 0x80 and protocol 2 to 0x81; any other value leaves 0,
             // which then only matches a signature whose first byte is 0.
-            if (protocol == (uint)1)
+            if (protocol == PCSCImports.T0)
             {
                 PROT = 0x80;
             }
-            if (protocol == (uint)2)
+            if (protocol == PCSCImports.T1)
             {
                 PROT = 0x81;
             }

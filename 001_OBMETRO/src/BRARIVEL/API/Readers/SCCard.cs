@@ -425,7 +425,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
                 {
                     PCSCImports.OBMETROByteA data = PCSCImports.SendAPDU(this._cardHandle, tx, PCSCImports.T0, txLen, rxLen);
                     Console.WriteLine(" rv={0}", data.returnValue.ToString("X8"));
-                    if (data.returnValue == 0)
+                    if (data.returnValue == PCSCImports.SCARD_S_SUCCESS)
                     {
                         apdu.RawRXData = data.data;
                         // Only successful exchanges are added to the log. The same APDU object is
@@ -484,7 +484,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
                 {
                     PCSCImports.OBMETROByteA data = PCSCImports.SendAPDU(this._cardHandle, tx, PCSCImports.T1, txLen, rxLen);
 
-                    if (data.returnValue == 0)
+                    if (data.returnValue == PCSCImports.SCARD_S_SUCCESS)
                     {
                         apdu.RawRXData = data.data;
                         _apduLog.Add(apdu);
