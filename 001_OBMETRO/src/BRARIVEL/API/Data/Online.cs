@@ -206,15 +206,15 @@ namespace OBMETRO.BRARIVEL.API.Data
 						byte[] settings = UnprotectSettings(Helpers.HexStringToByteArray(hexProxySettings));
 
 						// get the lengths
-						byte lenDomain   = (byte)settings[0];
-						byte lenUsername = (byte)settings[1];
-						byte lenPassword = (byte)settings[2];
+						byte lenSeed     = settings[0];
+						byte lenDomain   = settings[1];
+						byte lenUsername = settings[2];
 
 						// get each array item
-						byte[] initialisation = Helpers.ByteSubArray(settings, 3, lenDomain);
-						byte[] domainName = Helpers.ByteSubArray(settings, 3 + lenDomain, lenUsername);
-						byte[] userName = Helpers.ByteSubArray(settings, 3 + lenDomain + lenUsername, lenPassword);
-						byte[] password = Helpers.ByteSubArray(settings, 3 + lenDomain + lenUsername + lenPassword);
+						byte[] initialisation = Helpers.ByteSubArray(settings, 3, lenSeed);
+						byte[] domainName = Helpers.ByteSubArray(settings, 3 + lenSeed, lenDomain);
+						byte[] userName = Helpers.ByteSubArray(settings, 3 + lenSeed + lenDomain, lenUsername);
+						byte[] password = Helpers.ByteSubArray(settings, 3 + lenSeed + lenDomain + lenUsername);
 
 						ASCIIEncoding unicode = new ASCIIEncoding();
 						// An empty domain gives a credential with no domain, as the prompt path
