@@ -216,16 +216,16 @@ namespace OBMETRO.BRARIVEL.API.Data
 						byte[] userName = Helpers.ByteSubArray(settings, 3 + lenSeed + lenDomain, lenUsername);
 						byte[] password = Helpers.ByteSubArray(settings, 3 + lenSeed + lenDomain + lenUsername);
 
-						ASCIIEncoding unicode = new ASCIIEncoding();
+						ASCIIEncoding ascii = new ASCIIEncoding();
 						// An empty domain gives a credential with no domain, as the prompt path
 						// does.
-						if (string.IsNullOrEmpty(unicode.GetString(domainName)))
+						if (string.IsNullOrEmpty(ascii.GetString(domainName)))
 						{
-							cachedCredentials = new NetworkCredential(unicode.GetString(userName), unicode.GetString(password));
+							cachedCredentials = new NetworkCredential(ascii.GetString(userName), ascii.GetString(password));
 						}
 						else
 						{
-							cachedCredentials = new NetworkCredential(unicode.GetString(userName), unicode.GetString(password), unicode.GetString(domainName));
+							cachedCredentials = new NetworkCredential(ascii.GetString(userName), ascii.GetString(password), ascii.GetString(domainName));
 						}
 					}
 					reader.Close();
@@ -263,16 +263,16 @@ namespace OBMETRO.BRARIVEL.API.Data
 		/// </summary>
 		private void StoreCredentials(string userName, string password, string domainName)
 		{
-			ASCIIEncoding unicode = new ASCIIEncoding();
+			ASCIIEncoding ascii = new ASCIIEncoding();
 
 			// An empty seed, so its length byte is always 0.
-			byte[] seed = unicode.GetBytes("");
+			byte[] seed = ascii.GetBytes("");
 
-			byte[] domain = unicode.GetBytes(
+			byte[] domain = ascii.GetBytes(
 				domainName);
-			byte[] username = unicode.GetBytes(
+			byte[] username = ascii.GetBytes(
 				userName);
-			byte[] passwd = unicode.GetBytes(
+			byte[] passwd = ascii.GetBytes(
 				password);
 
 			byte[] settings = Helpers.ByteArrayCombine(
