@@ -26,7 +26,7 @@ namespace OBMETRO.BRARIVEL.API.Data
         private const byte SCHEMA_DISPLAY_GROUP = 1;
         private const byte SCHEMA_SAVE_GROUP = 2;
 
-        private const byte P_READ_KEY_SET = (byte)3;
+        private const byte P_READ_KEY_SET = 3;
         private const byte STAGE_INIT = 1;
         private const byte STAGE_GET_DATA_SIZES = 6;
         private const byte STAGE_READ_MIFARE_T0 = 10;
@@ -191,7 +191,7 @@ namespace OBMETRO.BRARIVEL.API.Data
             List<SmartcardCommand> commandList = new List<SmartcardCommand>();
             switch (incomingPayload.StageAt)
             {
-                case 1:
+                case STAGE_INIT:
                     commandList.AddRange(ProcessAppletSelection(payload));
                     break;
                 case 2:
@@ -232,7 +232,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                         payload.StageAt = -1;
                     }
                     break;
-                case 6:
+                case STAGE_GET_DATA_SIZES:
                     
                     if (ProcessDataSizeRequests(payload))
                     {
@@ -279,8 +279,8 @@ namespace OBMETRO.BRARIVEL.API.Data
                                 payload.CurrentApplet.IsBRARIVEL = true;
                                 payload.brarivelData = new BRARIVELData(text);
                                 payload.brarivelSchema = payload.CurrentApplet.Schema;
-                                // Store 1 is IMAGE_STORE, and the image is kept as raw bytes.
-                                payload.brarivelImage = CommandFactory.ExtractRXDataAsByteArray(payload, 1, payload.ImageBlockSizes);
+                                // The image is kept as raw bytes.
+                                payload.brarivelImage = CommandFactory.ExtractRXDataAsByteArray(payload, IMAGE_STORE, payload.ImageBlockSizes);
                                 payload.Applets.Add(payload.CurrentApplet);
                             }
                         }
@@ -323,7 +323,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                             CommandFactory.ErrorCommands(payload, "Error in stage 6 of applet " + payload.CurrentApplet.Name + " (" + ex.Message + ")"));
                     }
                     break;
-                case 10://locked MiFare stage 2
+                case STAGE_READ_MIFARE_T0://locked MiFare stage 2
                     commandList.AddRange(ProcessMifareT0RequestID(payload));
                     break;
             }
