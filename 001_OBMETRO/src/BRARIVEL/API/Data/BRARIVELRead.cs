@@ -121,9 +121,9 @@ namespace OBMETRO.BRARIVEL.API.Data
         /// </summary>
         private bool IsValidATR(byte[] ATR)
         {
-            foreach (byte[] adpu in GetAllATRs())
+            foreach (byte[] knownATR in GetAllATRs())
             {
-                if (Helpers.ByteArrayCompare(ATR, adpu))
+                if (Helpers.ByteArrayCompare(ATR, knownATR))
                 {
                     return true;
                 }
@@ -353,7 +353,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                         // the name text is decoded as ASCII.
                         payload.CurrentApplet.Name = encoder.GetString(comm.APDU.RXData, 0, comm.APDU.RXData.Length - comm.APDU.NumReturnBytes);
 
-AppletFound = true;
+                        AppletFound = true;
                     }
                     if (comm.APDU.Instruction == CommandInstructions.INS_READ_APPLET_VERSION)
                     {
