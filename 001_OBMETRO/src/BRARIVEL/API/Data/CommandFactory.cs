@@ -661,8 +661,8 @@ namespace OBMETRO.BRARIVEL.API.Data
                                 Array.Copy(payload.HostChallenge, forActualDivToCompareCardCryptogram, 8);
                                 Array.Copy(sequenceCounter, 0, forActualDivToCompareCardCryptogram, 8, 2);
                                 Array.Copy(cardUniqueData, 0, forActualDivToCompareCardCryptogram, 10, 6);
-                                Byte[] sixteenZero = {0x80, 0, 0, 0, 0, 0, 0, 0 };
-                                Array.Copy(sixteenZero, 0, forActualDivToCompareCardCryptogram, 16, 8);
+                                Byte[] padding = {0x80, 0, 0, 0, 0, 0, 0, 0 };
+                                Array.Copy(padding, 0, forActualDivToCompareCardCryptogram, 16, 8);
                                 forActualDivToCompareCardCryptogram = DES.TDESEncrypt(forActualDivToCompareCardCryptogram, ksessionUpperTriple);
                                 // Only the last 8 bytes of the encrypted output are compared. They
                                 // must equal the 8 bytes at response offset 20.
@@ -683,7 +683,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                                 Array.Copy(sequenceCounter, 0, againReversed, 0, 2);
                                 Array.Copy(cardUniqueData, 0, againReversed, 2, 6);
                                 Array.Copy(payload.HostChallenge, 0, againReversed, 8, 8);
-                                Array.Copy(sixteenZero, 0, againReversed, 16, 8);
+                                Array.Copy(padding, 0, againReversed, 16, 8);
                                 againReversed = DES.TDESEncrypt(againReversed, ksessionUpperTriple);
                                 Byte[] hostCryptogram = new Byte[8];
                                 Array.Copy(againReversed, 16, hostCryptogram, 0, 8);
