@@ -610,7 +610,7 @@ namespace OBMETRO.BRARIVEL.API.Data
                             // Any extra bytes are ignored.
                             if (sc.APDU.RXData.Length < 28)
                             {
-                                payload.StageAt =- 1;
+                                payload.StageAt = -1;
                                 return ErrorCommands(payload, "Card Challenge data length insufficient. 28 bytes expected - " + sc.APDU.RXData.Length.ToString() + " returned",
                                     "Failed Authentication Stage 2");
                             }
