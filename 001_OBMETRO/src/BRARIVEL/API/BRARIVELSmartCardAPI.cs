@@ -260,7 +260,7 @@ namespace BRARIVEL.API
                     // available to the later CanProcess checks.
                     if (tmp.Open(rdr.Context, rdr.Name))
                     {
-                        byte[] foo = tmp.ATRAndSerial;
+                        byte[] atrAndSerial = tmp.ATRAndSerial;
                         return tmp;
                     }
                 }
