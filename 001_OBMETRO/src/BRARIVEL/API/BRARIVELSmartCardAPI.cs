@@ -17,7 +17,7 @@ using OBMETRO.BRARIVEL.API.Data;
 using OBMETRO.BRARIVEL.API.UI;
 
 using Resources = OBMETRO.Resources;
-using Editing = OBMETRO.CardRendering.BRARIVEL;
+using Rendering = OBMETRO.CardRendering.BRARIVEL;
 
 namespace BRARIVEL.API
 {
@@ -206,7 +206,7 @@ namespace BRARIVEL.API
             // otherwise both stay null.
             if (OBMETRO.Licencing.Licence.Extras.ToLower().Contains("showcard=true"))
             {
-                Editing.BRARIVELCardData cd = new Editing.BRARIVELCardData();
+                Rendering.BRARIVELCardData cd = new Rendering.BRARIVELCardData();
 
                 cd.CardType = brarivel.brarivelData.Type;
                 cd.Colour = brarivel.brarivelData.Colour;
@@ -227,8 +227,8 @@ namespace BRARIVEL.API
                 cd.Title = brarivel.brarivelData.Title;
                 cd.PrintDate = brarivel.brarivelData.PrintDate;
 
-                dat.Front = Helpers.DataFromImage(Editing.BRARIVELCardBuilder.DrawFront(cd, true, true));
-                dat.Back = Helpers.DataFromImage(Editing.BRARIVELCardBuilder.DrawBack(cd, true, true));
+                dat.Front = Helpers.DataFromImage(Rendering.BRARIVELCardBuilder.DrawFront(cd, true, true));
+                dat.Back = Helpers.DataFromImage(Rendering.BRARIVELCardBuilder.DrawBack(cd, true, true));
             }
 
             return dat;
