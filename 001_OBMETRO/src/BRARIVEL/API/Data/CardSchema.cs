@@ -289,10 +289,8 @@ namespace OBMETRO.BRARIVEL.API.Data
             // "CardNo". A result that is empty or starts with a digit is still not a valid XML
             // name.
             StringBuilder sb = new StringBuilder();
-            char c;
-            foreach (char nameChar in name)
+            foreach (char c in name)
             {
-                c = nameChar;
                 if (Char.IsLetterOrDigit(c))
                 {
                     sb.Append(c);
