@@ -124,8 +124,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
             // Historical bytes make up the cleaned ATR
             for (byte j = 0; j < K; j++)
             {
-                cleanedAtr.Add(rawAtr[b++]
-                    );
+                cleanedAtr.Add(rawAtr[b++]);
             }
 
             return cleanedAtr.ToArray();
