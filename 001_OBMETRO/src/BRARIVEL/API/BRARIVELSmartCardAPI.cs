@@ -17,7 +17,7 @@ using OBMETRO.BRARIVEL.API.Data;
 using OBMETRO.BRARIVEL.API.UI;
 
 using Resources = OBMETRO.Resources;
-using Editing = OBMETRO.CardRendering.BRARIVEL;
+using Rendering = OBMETRO.CardRendering.BRARIVEL;
 
 namespace BRARIVEL.API
 {
@@ -47,7 +47,7 @@ namespace BRARIVEL.API
             IntPtr Context = IntPtr.Zero;
             Result = OBMETRO.BRARIVEL.API.Readers.PCSCImports.SCardEstablishContext(Scope, Hint, Hint, ref Context);
 
-            if (Result != 0) 
+            if (Result != PCSCImports.SCARD_S_SUCCESS) 
                 return false;
 
             StringBuilder sb = new StringBuilder();
@@ -65,7 +65,7 @@ namespace BRARIVEL.API
                 foreach (string r in Rdrs.data)
                     sb.AppendFormat("{0},", r);
             }
-            if (Rdrs.returnValue != 0 || Rdrs.data.Length == 0)
+            if (Rdrs.returnValue != PCSCImports.SCARD_S_SUCCESS || Rdrs.data.Length == 0)
             {
                 PCSCImports.SCardReleaseContext(Context);
                 return false;
@@ -77,7 +77,7 @@ namespace BRARIVEL.API
                 if (!String.IsNullOrEmpty(group))
                 {
                     PCSCImports.OBMETROStringA Names = PCSCImports.GetReaderNames(Context.ToInt64(), group);
-                    if (Names.returnValue == 0)
+                    if (Names.returnValue == PCSCImports.SCARD_S_SUCCESS)
                     {
                         // sb is rebuilt for each group and ends up holding only the last group's
                         // names. It is never read after this.
@@ -206,7 +206,7 @@ namespace BRARIVEL.API
             // otherwise both stay null.
             if (OBMETRO.Licencing.Licence.Extras.ToLower().Contains("showcard=true"))
             {
-                Editing.BRARIVELCardData cd = new Editing.BRARIVELCardData();
+                Rendering.BRARIVELCardData cd = new Rendering.BRARIVELCardData();
 
                 cd.CardType = brarivel.brarivelData.Type;
                 cd.Colour = brarivel.brarivelData.Colour;
@@ -227,8 +227,8 @@ namespace BRARIVEL.API
                 cd.Title = brarivel.brarivelData.Title;
                 cd.PrintDate = brarivel.brarivelData.PrintDate;
 
-                dat.Front = Helpers.DataFromImage(Editing.BRARIVELCardBuilder.DrawFront(cd, true, true));
-                dat.Back = Helpers.DataFromImage(Editing.BRARIVELCardBuilder.DrawBack(cd, true, true));
+                dat.Front = Helpers.DataFromImage(Rendering.BRARIVELCardBuilder.DrawFront(cd, true, true));
+                dat.Back = Helpers.DataFromImage(Rendering.BRARIVELCardBuilder.DrawBack(cd, true, true));
             }
 
             return dat;
@@ -260,7 +260,7 @@ namespace BRARIVEL.API
                     // available to the later CanProcess checks.
                     if (tmp.Open(rdr.Context, rdr.Name))
                     {
-                        byte[] foo = tmp.ATRAndSerial;
+                        byte[] atrAndSerial = tmp.ATRAndSerial;
                         return tmp;
                     }
                 }

@@ -45,12 +45,12 @@ namespace OBMETRO.BRARIVEL.API.Readers
 			}
 
 			UInt32 scopeContext = 0;
-			UInt32 brokenParam2 = 0;
-			UInt32 brokenParam3 = 0;
+			UInt32 reserved1 = 0;
+			UInt32 reserved2 = 0;
 			IntPtr context = IntPtr.Zero;
 
-			UInt32 rv = PCSCImports.SCardEstablishContext(scopeContext, brokenParam2, brokenParam3, ref context);
-			if (rv != (uint)Scard.Constants.SCARD_S_SUCCESS)
+			UInt32 rv = PCSCImports.SCardEstablishContext(scopeContext, reserved1, reserved2, ref context);
+			if (rv != PCSCImports.SCARD_S_SUCCESS)
 			{
 				LastError = PCSCImports.ErrorString(rv);
 				Handle = 0;
@@ -76,7 +76,7 @@ namespace OBMETRO.BRARIVEL.API.Readers
 
 			// Just close it down. No disconnects protocol messages need to be sent.
 			UInt32 rv = PCSCImports.SCardReleaseContext((IntPtr)Context);
-			if (rv != (uint)Scard.Constants.SCARD_S_SUCCESS)
+			if (rv != PCSCImports.SCARD_S_SUCCESS)
 			{
 				LastError = PCSCImports.ErrorString(rv);
 				// We can't fail here.
